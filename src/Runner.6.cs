@@ -6,28 +6,6 @@ using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 
-enum GameState
-{
-	Starting,
-	Running,
-	Options,
-	Pause,
-	Die,
-	Stages,
-	Menu,
-	Scores,
-	Maps,
-	Store,
-	Crystals,
-	Achieve,
-	Cinema,
-	Credits,
-	Chests,
-	Trophies,
-	Special,
-	Null
-}
-
 /// <summary>
 /// runner game states
 /// </summary>
@@ -37,21 +15,6 @@ enum RunnerState
 	Climb,
 	Boss
 };
-
-enum TutorialStep
-{
-	Starting,
-	Pick1,
-	Pick2,
-	Swim,
-	Attack,
-	Shield,
-	Horse,
-	Boat,
-	Cross,
-	Thanks,
-	Complete
-}
 
 public partial class runner : MonoBehaviour
 {

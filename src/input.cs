@@ -20,7 +20,7 @@ public class input : MonoBehaviour {
 	/// On Android and iPhone any touch counts as a press whatever btn is; elsewhere btn picks the
 	/// mouse button.
 	/// </summary>
-	public bool get_click(int btn)
+	public bool get_click(int btn = 0)
 	{
 		if((Application.platform == RuntimePlatform.Android)||(Application.platform == RuntimePlatform.IPhonePlayer)){
 			return Input.touchCount>0;

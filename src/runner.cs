@@ -5,20 +5,6 @@ using UnityEngine.UI;
 
 using CodeStage.AntiCheat.ObscuredTypes;
 
-struct coins_pattern {
-	public int length_min;
-	public int length_max;
-	public float spacing;
-	public float probability;
-	
-	public coins_pattern(int _minlen, int _maxlen, float _spacing, float _prob){
-		length_min = _minlen;
-		length_max = _maxlen;
-		spacing = _spacing;
-		probability = _prob;
-	}
-}
-
 public partial class runner : MonoBehaviour {
 	private const string sku_coins_a = "sku_coins_a";
 	private const string sku_coins_b = "sku_coins_b";
