@@ -44,4 +44,8 @@ public class language : MonoBehaviour {
 
 	}
 
+	void init_language_strings(int capacity) {game_data.Instance().init_strings(capacity);}
+
+	void add_language_string(string[] entry) {game_data.Instance().add_string(entry);}
+
 }
