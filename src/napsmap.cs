@@ -747,7 +747,7 @@ public class napsmap : MonoBehaviour
 		}
 
 		for (int j = 0; j < tilemapHeight*tilemapWidth; j ++) {
-			tiles[j + map_m_size] &= T_MASK; 
+			tiles[j + map_m_size] &= M_MASK; 
 		}
 
 		int strt_i = 0; 
