@@ -214,8 +214,53 @@ public class player_data {
  	public void buy(int _id) {
  		bought_mask[_id >> 4] |= (ushort)(1<<(_id & 15));
 	}
- 	public void load() {}
- 	public void save() {}
+ 	public void load() {
+		// Reads back, through ObscuredPrefs, every field that save wrote ("plr_" and its name); a
+		// field never saved keeps its value.
+		foreach (System.Reflection.FieldInfo f in GetType().GetFields()) {
+			string key = "plr_" + f.Name;
+			if (!ObscuredPrefs.HasKey(key)) continue;
+			object v = f.GetValue(this);
+			if (v is System.Array) {
+				System.Array a = (System.Array)v;
+				string[] items = ObscuredPrefs.GetString(key).Split(',');
+				for (int i = 0; i < a.Length && i < items.Length; i++) {a.SetValue(from_int(a.GetType().GetElementType(), int.Parse(items[i])), i);}
+			} else {
+				f.SetValue(this, from_int(f.FieldType, ObscuredPrefs.GetInt(key)));
+			}
+		}
+
+		object from_int(System.Type t, int n) {
+			if (t == typeof(ObscuredInt)) return (ObscuredInt)n;
+			if (t == typeof(ObscuredShort)) return (ObscuredShort)(short)n;
+			if (t == typeof(ObscuredByte)) return (ObscuredByte)(byte)n;
+			if (t == typeof(ObscuredBool)) return (ObscuredBool)(n != 0);
+			return System.Convert.ChangeType(n, t);
+		}
+	}
+ 	public void save() {
+		// Writes every field through ObscuredPrefs: numbers and flags as ints, arrays as their
+		// values joined by commas.
+		foreach (System.Reflection.FieldInfo f in GetType().GetFields()) {
+			object v = f.GetValue(this);
+			if (v is System.Array) {
+				string[] items = new string[((System.Array)v).Length];
+				for (int i = 0; i < items.Length; i++) {items[i] = to_int(((System.Array)v).GetValue(i)).ToString();}
+				ObscuredPrefs.SetString("plr_" + f.Name, string.Join(",", items));
+			} else {
+				ObscuredPrefs.SetInt("plr_" + f.Name, to_int(v));
+			}
+		}
+		ObscuredPrefs.Save();
+
+		int to_int(object o) {
+			if (o is ObscuredInt) return (ObscuredInt)o;
+			if (o is ObscuredShort) return (ObscuredShort)o;
+			if (o is ObscuredByte) return (ObscuredByte)o;
+			if (o is ObscuredBool) return (ObscuredBool)o ? 1 : 0;
+			return System.Convert.ToInt32(o);
+		}
+	}
 }
 
 public class mission_data {
