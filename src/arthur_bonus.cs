@@ -7,7 +7,7 @@ using UnityEngine;
 public class arthur_bonus : MonoBehaviour {
 
 	public bool rare = false;
-	public BonusType bonus = BonusType.Coin;
+	public BonusType bonus = BonusType.Coins;
 	public int subtype = 0;
 	public Sprite icon;
     public int data = 0;

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class bonus_distribution : MonoBehaviour {
 
-	public BonusType type = BonusType.Coin;
+	public BonusType type = BonusType.Coins;
 	public int every = 0;
 	public bool external = false;
 

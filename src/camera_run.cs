@@ -133,7 +133,7 @@ public class camera_run : MonoBehaviour {
 			a_angle=Mathf.SmoothDampAngle(a_angle, _eul_x, ref a_spd, cd.angle_damp, 500);
 		}
 
-		if (_game.get_pause_time()<=0 && _game.get_state()==runner.game_state.gameplay)h_angle+=Time.deltaTime;
+		if (_game.get_pause_time()<=0 && _game.get_state()==GameState.Play)h_angle+=Time.deltaTime;
 		
 		if (immediate){
 			_roll=roll_side;
@@ -152,7 +152,7 @@ public class camera_run : MonoBehaviour {
 		
 		transform.rotation=Quaternion.Euler(a_angle, cd.y_angle, camz);
 		
-		if (_game.get_pause_time()<=0 && _game.get_state()==runner.game_state.gameplay  && handy_time>0){
+		if (_game.get_pause_time()<=0 && _game.get_state()==GameState.Play  && handy_time>0){
 			
 			handy_time-=Time.deltaTime*2;
 		}

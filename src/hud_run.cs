@@ -359,7 +359,7 @@ public class hud_run : MonoBehaviour
 		checkpoint.gameObject.GetComponent<RawImage>().uvRect = new Rect(0,0.5f - checkpoint_factor/2f, 1, 0.5f);
 				
 		// Hidden outside Race and Die, in boss areas and while a tutorial is playing.
-		if((_game.get_state() != GameState.Race && _game.get_state() != GameState.Die) || _gamedata.spawn_area.boss_area || _gamedata.tutorial_play) {
+		if((_game.get_state() != GameState.Play && _game.get_state() != GameState.Die) || _gamedata.spawn_area.boss_area || _gamedata.tutorial_play) {
 			checkpoint.gameObject.SetActive(false);
 			
 		} else  {
@@ -441,7 +441,7 @@ public class hud_run : MonoBehaviour
 		// the continue shield.
 		if(frames_share <= 0 && _game.get_player_run().get_over_moving_rope() == null && _game.get_continue_shield_on() <= 0) {
 			//Owl
-			if((_gamedata.plr_data.owls > 0 || _game.get_owl_on() > 0) && _game.get_carpet_on() <= 0 && (_game.get_state() == GameState.Race || _game.get_state() == GameState.Tutorial) && ((_game.get_player_run().get_actions_mask() & (1 << 5)) != 0)) {
+			if((_gamedata.plr_data.owls > 0 || _game.get_owl_on() > 0) && _game.get_carpet_on() <= 0 && (_game.get_state() == GameState.Play || _game.get_state() == GameState.Tutorial) && ((_game.get_player_run().get_actions_mask() & (1 << 5)) != 0)) {
 				panel_owl_icn.sprite = owl_icns[0];
 				panel_owl_btn.working = true;
 				// Blink clock independent of timeScale: 60 ticks per second, bit 3 flips every 8
@@ -486,7 +486,7 @@ public class hud_run : MonoBehaviour
 			}
 			if(!_game.get_player_run().get_over_moving_platform()) {
 			if(_gamedata.wear_shield || _gamedata.spawn_area.area_type != 0 || _game.get_shield_on() > 0) {
-				if(!_game.is_flying()	&& (_game.get_state() == GameState.Race || _game.get_state() == GameState.Tutorial) && ((_game.get_player_run().get_actions_mask() & (1 << 6)) != 0)) {
+				if(!_game.is_flying()	&& (_game.get_state() == GameState.Play || _game.get_state() == GameState.Tutorial) && ((_game.get_player_run().get_actions_mask() & (1 << 6)) != 0)) {
 					panel_shield_icn.sprite = shield_icns[0];						
 					panel_shield_btn.working = true;
 					mask = (int)(Time.realtimeSinceStartup * 60);

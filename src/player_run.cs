@@ -375,7 +375,7 @@ public class player_run : MonoBehaviour
 	/// </summary>
 	void LateUpdate()
 	{
-		if (_game.get_state() != GameState.Game) return;
+		if (_game.get_state() != GameState.Play) return;
 
 		any_ground = false;
 		if (!_game.get_book_pause() )
@@ -556,7 +556,7 @@ public class player_run : MonoBehaviour
 		var st = animator.GetCurrentAnimatorStateInfo(0);
 
 		if (_game.get_magnet_time() <= 0 && loose_stuff_time <= 0 && !dead && 
-			_game.get_pause_time() <= 0 && _game.get_state() == GameState.Game)
+			_game.get_pause_time() <= 0 && _game.get_state() == GameState.Play)
 		{
 			// With no magnet running and the game playing, an equipped weapon or shield with
 			// has_magnet keeps the magnet on.
@@ -801,7 +801,7 @@ public class player_run : MonoBehaviour
 
 			if (!dead && over_moving_rope == null && _game.get_pause_time() <= 0)
 			{
-				if (_game.get_state() == GameState.Game || _game.get_state() == GameState.Tutorial)
+				if (_game.get_state() == GameState.Play || _game.get_state() == GameState.Tutorial)
 				{
 					if (sword_off_timer > 0f)
 					{
@@ -1052,7 +1052,7 @@ public class player_run : MonoBehaviour
 					delta = _pos - transform.localPosition;
 					delta.z = Time.deltaTime * parms.ground_speed * _game.get_speed();
 				}
-				else if (_game.get_state() == GameState.StartGame || _game.get_state() == GameState.Game || _game.get_state() == GameState.ExitArea )
+				else if (_game.get_state() == GameState.StartGame || _game.get_state() == GameState.Play || _game.get_state() == GameState.ExitArea )
 				{
 					delta = _pos - transform.localPosition;
 					delta.z = Time.deltaTime * parms.ground_speed * _game.get_speed();
@@ -1227,7 +1227,7 @@ public class player_run : MonoBehaviour
 
 					// The world advances by the z distance actually moved, so a blocked move does
 					// not scroll the level.
-					if (_game.get_state() == GameState.StartGame || _game.get_state() == GameState.Game || _game.get_state() == GameState.ExitArea )
+					if (_game.get_state() == GameState.StartGame || _game.get_state() == GameState.Play || _game.get_state() == GameState.ExitArea )
 						_game.move_forward(transform.position.z - pr);
 		}
 	}

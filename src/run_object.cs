@@ -50,6 +50,8 @@ public class run_object : MonoBehaviour
 	Transform          life_bar;
 	[Tooltip("0-1: default\n2: dash bassi\n3: dash alti\n4: collide da ogni lato\n5: buco\n10: tutorial+subtype\n20: exit\n30: barili etc")]
         public int         type=0;
+	// The coins that a chest holds are of this type: bound until the chest breaks.
+	public enum object_type {chest = 100}
 	public int         sub_type=0;
         public bool        on_sky=false;
 	public float       collect_time=0f;

@@ -209,7 +209,7 @@ public partial class runner : MonoBehaviour {
 		// only during play in an area of type 0. set_weapon(-1) equips nothing when no ammo is
 		// available.
 		if ((!_gamedata.wear_weapon) || ((int)(_gamedata.plr_data.ammos) <= 0)) {
-			if ((state == GameState.Game) && (_gamedata.get_current_area_descriptor().area_type == 0)) {
+			if ((state == GameState.Play) && (_gamedata.get_current_area_descriptor().area_type == 0)) {
 				if (plr_run.get_available_ammos() <= 0) {
 					man.gameObject.GetComponent<arthur>().set_weapon( -1 );
 				} else {
@@ -233,7 +233,7 @@ public partial class runner : MonoBehaviour {
 		// This follows the same rule as ammo, but here _man_ may be missing and is checked before
 		// use.
 		if ((!_gamedata.wear_shield) || ((int)(_gamedata.plr_data.shields) <= 0)) {
-			if ((state == GameState.Game) && (_gamedata.get_current_area_descriptor().area_type == 0)) {
+			if ((state == GameState.Play) && (_gamedata.get_current_area_descriptor().area_type == 0)) {
 				if (man != null) {
 					if (plr_run.get_available_shields() <= 0) {
 						man.gameObject.GetComponent<arthur>().set_shield( -1 );

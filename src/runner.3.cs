@@ -530,7 +530,7 @@ public partial class runner : MonoBehaviour
                             if (_gamedata.tutorial_play) {
                                 hud.GetComponent <hud_run> ().start_stage_name ("Tutorial", m);
                             } else {
-                                hud.GetComponent <hud_run> ().start_stage_name (_gamedata.get_current_area ().name, m);
+                                hud.GetComponent <hud_run> ().start_stage_name (_gamedata.get_current_area ().localized_name, m);
                             }
                         }
                     }

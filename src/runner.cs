@@ -534,7 +534,7 @@ public partial class runner : MonoBehaviour {
 		if(speedf != 0.0f && _gamedata.spawn_area.game_speed_transition_time == 0.0f ){
 			return speedf;
 		}else{
-			if(state == GameState.Playing)
+			if(state == GameState.Play)
 				return speed_factor * (speedf - 1.0f) + 1.0f;
 			else
 				return 1.0f;
@@ -585,6 +585,153 @@ public partial class runner : MonoBehaviour {
 		return res;
 	}
 	
+	/// <summary>
+	/// Like consume_shield: one stored owl is spent (nothing in the tutorial) and the owl flies
+	/// for t seconds.
+	/// </summary>
+	public bool consume_owl(float t){
+		bool res = false;
+		if(plr_run.get_available_owls() > 0 || state == GameState.Tutorial){
+			res = true;
+			if(state != GameState.Tutorial){
+				_gamedata.consume_owls();
+				_gamedata.save();
+			}
+			owl_time = t;
+		}
+		return res;
+	}
+
+	/// <summary>
+	/// Carpets are not stored: one comes from a bonus or a continue, so it always starts, for the
+	/// same 10 s as after a continue.
+	/// </summary>
+	public bool consume_carpet(){
+		carpet_time = 10.0f;
+		return true;
+	}
+
+	/// <summary>
+	/// A coin taken in the run counts coins_multiplier times; coins taken close together play a
+	/// rising pitch.
+	/// </summary>
+	public void collect_coin(){
+		_gamedata.temp_coins += coins_multiplier;
+		if(_gamedata.sounds != 0){
+			coin_audio_source.pitch = 1.0f + coin_pitch;
+			coin_audio_source.PlayOneShot(sound_coin);
+		}
+		coin_pitch = Mathf.Min(coin_pitch + 0.05f, 1.0f);
+		coin_pitch_timer = 0.5f;
+	}
+
+	/// <summary>
+	/// Called after coins are spent anywhere in the game.
+	/// </summary>
+	public void spend_coins(){
+		play_sound(sound_buy, 1.0f);
+	}
+
+	public void ok_crystal(){
+		play_sound(sound_ok_crystal, 1.0f);
+	}
+
+	public Transform get_camera(){ return main_camera; }
+
+	public void tremble_cam(){
+		main_camera.GetComponent<camera_run>().handy_time = 1;
+	}
+
+	public void boss_active(bool _mini){
+		boss_alive = true;
+	}
+
+	public void boss_death(bool _mini){
+		boss_alive = false;
+		if(!_mini){
+			boss_killed = true;
+		}
+	}
+
+	/// <summary>
+	/// The runner's own buttons: 99 is back from the screen shown (from the pause screen it goes
+	/// on with the run); any other number is the GameState of the screen to go to, Play starting a
+	/// run and Pause pausing it.
+	/// </summary>
+	public void button_click(int[] fn){
+		switch(fn[0]){
+		case 99:
+			if(state == GameState.Pause){
+				pause_exit();
+			}else{
+				action(prev_state);
+			}
+			break;
+		case (int)GameState.Play:
+			play_button();
+			break;
+		case (int)GameState.Pause:
+			pause_game();
+			break;
+		default:
+			action((GameState)fn[0]);
+			break;
+		}
+	}
+
+	public void button_click(int fn, int data){
+		button_click(new int[]{fn, data});
+	}
+
+	public void pause_game(){
+		pause_enter();
+	}
+
+	/// <summary>
+	/// Stops the run on the pause screen: the blocks stop until pause_exit.
+	/// </summary>
+	void pause_enter(){
+		state = GameState.Pause;
+		pause.gameObject.SetActive(true);
+		for(int j=0;j<blocks.Length;j++){
+			if(blocks[j] != null && blocks[j].gameObject.GetComponent<run_object>() != null){
+				blocks[j].gameObject.GetComponent<run_object>().pause();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Leaves the pause screen: the run goes on after the restart countdown.
+	/// </summary>
+	void pause_exit(){
+		pause.gameObject.SetActive(false);
+		wait_restart = 3.0f;
+		state = GameState.Restart;
+	}
+
+	/// <summary>
+	/// On the first boot, every shop item with no price of any kind is the player's.
+	/// </summary>
+	void initialize_shop_items(){
+		arthur_shop_items ush = parms.gameObject.GetComponent<arthur_shop_items>();
+		Transform[][] lists = {ush.armours, ush.shields, ush.weapons, ush.owls, ush.characters};
+		foreach(Transform[] list in lists){
+			if(list == null){ continue; }
+			foreach(Transform t in list){
+				shop_item_descriptor itm = null;
+				if(t.GetComponent<arthur_weapon>() != null){ itm = t.GetComponent<arthur_weapon>().shop_item; }
+				if(t.GetComponent<arthur_shield>() != null){ itm = t.GetComponent<arthur_shield>().shop_item; }
+				if(t.GetComponent<arthur_owl>() != null){ itm = t.GetComponent<arthur_owl>().shop_item; }
+				if(t.GetComponent<arthur_armour>() != null){ itm = t.GetComponent<arthur_armour>().shop_item; }
+				if(t.GetComponent<arthur_character>() != null){ itm = t.GetComponent<arthur_character>().shop_item; }
+				if(itm != null && itm.coins_price <= 0 && itm.daily_price <= 0 && itm.collectible_price <= 0){
+					_gamedata.plr_data.buy(Int32.Parse(itm.sku.Replace("id_", string.Empty)));
+				}
+			}
+		}
+		_gamedata.plr_data.save();
+	}
+
 	public void reset_saveme_timer(){ saveme_timer = 0.0f; }
 
 	public float get_saveme_timer(){ return saveme_timer; }
