@@ -167,13 +167,11 @@ public class game_data {
 	}
 
 	/// <summary>
-	/// A public field of the runner on the "game" object, or null without one. It is read by name
-	/// because game_data is built before the runner.
+	/// The runner on the "game" object, or null without one.
 	/// </summary>
-	T game_field<T>(string name) where T : class {
+	runner game() {
 		GameObject g = GameObject.Find("game");
-		Component r = g != null ? g.GetComponent("runner") : null;
-		return r != null ? r.GetType().GetField(name).GetValue(r) as T : null;
+		return g != null ? g.GetComponent<runner>() : null;
 	}
 
 	// ---------------------------------------------------------------- saving
@@ -246,7 +244,10 @@ public class game_data {
 	/// </summary>
 	public void set_music(AudioClip clip, bool loop) {
 		if (music_source == null) {
-			music_source = new GameObject("music").AddComponent<AudioSource>();
+			// The scene's "GameMusic" player, which the screens also stop and start.
+			GameObject go = GameObject.Find("GameMusic");
+			if (go == null) {go = new GameObject("GameMusic", typeof(AudioSource));}
+			music_source = go.GetComponent<AudioSource>();
 		}
 		music_source.clip = clip;
 		music_source.loop = loop;
@@ -257,7 +258,7 @@ public class game_data {
 
 	/// <summary>The day's three crystals to find (of the five slots), each a crystal of the bonus list.</summary>
 	public void generate_daily_sequence() {
-		bonus_list bl = game_field<bonus_list>("bonus_prefabs");
+		bonus_list bl = (game() != null ? game().bonus_prefabs : null);
 		int n = (bl != null && bl.crystals != null && bl.crystals.Length > 0) ? bl.crystals.Length : 1;
 		for (int i = 0; i < plr_data.daily_crystals.Length; i++) {
 			plr_data.daily_crystals[i] = (ushort)UnityEngine.Random.Range(0, n);
@@ -288,6 +289,7 @@ public class game_data {
 	public void consume_shields() {plr_data.shields--; counters[(int)ItemCounter.shields_used]++;}
 	public void consume_ammos() {plr_data.ammos--; counters[(int)ItemCounter.ammo_used]++;}
 	public void consume_wings() {plr_data.wings--; counters[(int)ItemCounter.double_jumps]++;}
+	public void consume_owls() {plr_data.owls--; counters[(int)ItemCounter.owls_used]++;}
 	public void consume_armours() {counters[(int)ItemCounter.lost_armors]++;}
 	public void consume_magnet() {counters[(int)ItemCounter.magnets_used]++;}
 	public void consume_carpet() {counters[(int)ItemCounter.carpets_used]++;}
@@ -346,14 +348,14 @@ public class game_data {
 		b.type = t;
 		b.scale = 1;
 		b.units = mult;
-		Transform pt = game_field<Transform>("prefab_parameters");
+		Transform pt = (game() != null ? game().prefab_parameters : null);
 		parameters_run parms = pt != null ? pt.GetComponent<parameters_run>() : null;
 		if (parms != null) {
 			if (t == BonusType.Coins) {b.units = parms.coinbag_units * mult;}
 			if (t == BonusType.Ammos) {b.units = parms.ammo_units * mult;}
 			if (t == BonusType.Wings) {b.units = parms.wings_units * mult;}
 		}
-		bonus_list bl = game_field<bonus_list>("bonus_prefabs");
+		bonus_list bl = (game() != null ? game().bonus_prefabs : null);
 		if (bl == null) {return b;}
 		switch (t) {
 			case BonusType.Coins: b.prefab = bl.bonus_money_bag; break;
@@ -437,7 +439,7 @@ public class game_data {
 	/// <summary>The area played: the runner's tutorial area in a tutorial run, else the player's area.</summary>
 	public area_descriptor get_current_area_descriptor() {
 		if (tutorial_play) {
-			area_descriptor t = game_field<area_descriptor>("prefab_area_tutorial");
+			area_descriptor t = (game() != null ? game().prefab_area_tutorial : null);
 			if (t != null) {return t;}
 		}
 		return area_descriptors[plr_data.current_area];

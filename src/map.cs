@@ -1235,7 +1235,7 @@ public class map : MonoBehaviour
                             btn_quit.gameObject.GetComponent<canvas_button> ().working = false;
                             btn_route.gameObject.GetComponent<canvas_button> ().working = false;
                             area_description.gameObject.SetActive(true);
-                            area_panel.transform.FindChild ("txt").gameObject.GetComponent<Text> ().text = _gamedata.get_area (fn [1]).name;
+                            area_panel.transform.FindChild ("txt").gameObject.GetComponent<Text> ().text = _gamedata.get_area (fn [1]).localized_name;
                             area_panel.gameObject.SetActive (true);
                         }
                         break;
