@@ -199,6 +199,117 @@ public partial class runner : MonoBehaviour
 
 
 
+    /// <summary>
+    /// Fills area_patterns for a run. The map holds a pattern in each band of 4 rows (as
+    /// precalculate_patterns reads it), from the top down to the first band that does not end
+    /// with an end marker (255) inside its width; the last of these is the exit pattern and is
+    /// never picked at random. A run goes from the saved checkpoint to the end of the area
+    /// (total_patterns - current_checkpoint_offset), ending with the exit pattern: a door record
+    /// that places no door (the exit stands in the map), built with the next area's blocks. The tutorial plays the map's
+    /// patterns in order; a side quest (on its own map) plays random ones and has no exit.
+    /// Otherwise the first patterns repeat initial_patterns (kept when a checkpoint is bought),
+    /// the others are random, out of the exclusion ring when it leaves any, and a door opens every
+    /// initial_patterns.Length patterns from the first, so the kept patterns are the ones from a
+    /// door to the next (no doors in boss areas). zlim and meters are the z at the end of a
+    /// pattern from the start of the run. The 40 records past the end are discarded fillers, for
+    /// the look-ahead of choose_pattern, move_forward and get_checkpoint_factor.
+    /// </summary>
+    void create_area_patterns ()
+    {
+        area_descriptor ad = _gamedata.get_current_area_descriptor ();
+        bool quest = _gamedata.quest != null;
+        bool saved = !quest && !ad.tutorial_area;
+
+        int n = 0;
+        while (n < tiles_map.tilemapHeight / 4 && n < 255) {
+            int len = get_pattern_length (n);
+            if (len <= 0 || len >= tiles_map.tilemapWidth * 2) {
+                break;
+            }
+            n++;
+        }
+        int exit = n - 1;
+        int pick = Mathf.Max (exit, 1);
+        int doors = _gamedata.plr_data.initial_patterns.Length;
+
+        // Patterns in the exclusion ring are left out, unless that leaves none.
+        bool[] excluded = new bool[pick];
+        int allowed = pick;
+        for (int j = 0; saved && j < _gamedata.plr_data.exclusion_ring_patterns.Length; j++) {
+            int e = (byte)_gamedata.plr_data.exclusion_ring_patterns [j];
+            if (e < pick && !excluded [e]) {
+                excluded [e] = true;
+                allowed--;
+            }
+        }
+        if (allowed == 0) {
+            excluded = new bool[pick];
+            allowed = pick;
+        }
+
+        if (ad.tutorial_area) {
+            area_patterns_count = n;
+        } else if (quest) {
+            area_patterns_count = _gamedata.get_current_area ().total_patterns;
+        } else {
+            area_patterns_count = _gamedata.get_current_area ().total_patterns - (int)_gamedata.plr_data.current_checkpoint_offset;
+        }
+
+        area_patterns = new pattern_record[area_patterns_count + 40];
+        float z = 0;
+        for (int i = 0; i < area_patterns.Length; i++) {
+            pattern_record r = new pattern_record ();
+            if (!quest && i == area_patterns_count - 1) {
+                r.ptn = exit;
+                r.door = true;
+                r.exit_door = true;
+                r.next_area = !ad.tutorial_area;
+            } else if (i < area_patterns_count && ad.tutorial_area) {
+                r.ptn = i;
+            } else if (saved && i < doors && i < area_patterns_count &&
+                       (byte)_gamedata.plr_data.initial_patterns [i] < n) {
+                r.ptn = (byte)_gamedata.plr_data.initial_patterns [i];
+            } else {
+                // The k-th pattern left free by the ring.
+                int k = (int)(Random.value * allowed) % allowed;
+                for (int p = 0; p < pick; p++) {
+                    if (!excluded [p] && k-- == 0) {
+                        r.ptn = p;
+                        break;
+                    }
+                }
+            }
+            if (i >= area_patterns_count) {
+                r.discard = true;
+            } else if (saved && !ad.boss_area && i % doors == 0) {
+                r.door = true;
+            }
+            r.zlen = get_pattern_length (r.ptn);
+            z += r.zlen;
+            r.zlim = z;
+            r.meters = (int)z;
+            r.gnd_set = get_pattern_ground (r.ptn);
+            r.env_set = get_pattern_env (r.ptn);
+            area_patterns [i] = r;
+        }
+    }
+
+    /// <summary>
+    /// Takes the next record of area_patterns as the map block to build, with its length, ground,
+    /// scenery and block set, and moves area_patterns_offset past it: read_map_row builds the
+    /// record at area_patterns_offset - 1.
+    /// </summary>
+    void choose_pattern ()
+    {
+        pattern_record r = area_patterns [area_patterns_offset];
+        tiles_map_block = r.ptn;
+        tiles_map_block_len = r.zlen;
+        gnd_type = r.gnd_set;
+        env_type = r.env_set;
+        is_next_area = r.next_area;
+        area_patterns_offset++;
+    }
+
     public void move_forward (float dt)
     {
         if (pause_time > 0) {
