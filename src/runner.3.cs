@@ -205,8 +205,9 @@ public partial class runner : MonoBehaviour
     /// with an end marker (255) inside its width; the last of these is the exit pattern and is
     /// never picked at random. A run goes from the saved checkpoint to the end of the area
     /// (total_patterns - current_checkpoint_offset), ending with the exit pattern: a door record
-    /// that places no door (the exit stands in the map), built with the next area's blocks. The tutorial plays the map's
-    /// patterns in order; a side quest (on its own map) plays random ones and has no exit.
+    /// that places no door (the exit stands in the map), built with the next area's blocks. The
+    /// tutorial plays the map's patterns in order; a side quest (on its own map) plays random ones
+    /// and has no exit.
     /// Otherwise the first patterns repeat initial_patterns (kept when a checkpoint is bought),
     /// the others are random, out of the exclusion ring when it leaves any, and a door opens every
     /// initial_patterns.Length patterns from the first, so the kept patterns are the ones from a
