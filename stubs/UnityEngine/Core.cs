@@ -88,8 +88,9 @@ namespace UnityEngine
 				foreach (KeyValuePair<object, object> kv in map)
 					if (kv.Value is Component) remap((Component)kv.Value, map);
 				dst.transform.SetParent(parent, false);
-				if (src.transform.parent == null) { }
 				dst.name = src.name + "(Clone)";
+				foreach (MonoBehaviour m in dst.transform.GetComponentsInChildren<MonoBehaviour>(true)) { m.awoken = false; m.started = false; }
+				dst.awake_tree();
 				return original is GameObject ? (Object)dst : (Object)map[original];
 			}
 			Object o = (Object)original.GetType().GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
@@ -109,6 +110,7 @@ namespace UnityEngine
 				{
 					n = (Component)c.GetType().GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, null);
 					n.gameObject = dst;
+					n.on_clone();
 					dst.components.Add(n);
 				}
 				map[c] = n;
@@ -176,7 +178,14 @@ namespace UnityEngine
 		public bool activeSelf { get { return active_self; } }
 		public bool activeInHierarchy { get { return active_self && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy); } }
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-		public void SetActive(bool value) { active_self = value; }
+		public void SetActive(bool value) { active_self = value; if (value) awake_tree(); }
+		// Awake runs once, when a behaviour is first active in the scene.
+		internal void awake_tree()
+		{
+			if (!activeInHierarchy) return;
+			foreach (MonoBehaviour m in _transform.GetComponentsInChildren<MonoBehaviour>(false))
+				if (!m.awoken && !m.destroyed) { m.awoken = true; m.call("Awake"); }
+		}
 		public void SetActiveRecursively(bool value) { foreach (Transform t in _transform.GetComponentsInChildren<Transform>(true)) t.gameObject.active_self = value; }
 		public bool CompareTag(string t) { return tag == t; }
 
@@ -209,7 +218,7 @@ namespace UnityEngine
 				while (i > 0 && t.parent != null && t.parent.name == path[i - 1]) { t = t.parent; i--; }
 				if (i == 0 && (!name.StartsWith("/") || t.parent == null)) return g;
 			}
-			return null;
+			return Host.on_missing_object != null ? Host.on_missing_object(name) : null;
 		}
 		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { foreach (GameObject g in all_active()) if (g.tag == tag) return g; return null; }
@@ -219,13 +228,48 @@ namespace UnityEngine
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
+			serialized_defaults(c);
 			components.Add(c);
-			if (c is MonoBehaviour && activeInHierarchy) ((MonoBehaviour)c).call("Awake");
+			if (c is MonoBehaviour && activeInHierarchy && !Host.loading) { ((MonoBehaviour)c).awoken = true; ((MonoBehaviour)c).call("Awake"); }
 			return c;
+		}
+		// As the engine's serializer does: a public field of a [Serializable] class, an array or a
+		// string is never null on a script.
+		static void serialized_defaults(Component c)
+		{
+			if (c is MonoBehaviour) serialized_defaults(c, 0);
+		}
+		static void serialized_defaults(object o, int depth)
+		{
+			foreach (FieldInfo f in o.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+			{
+				if (f.IsInitOnly) continue;
+				Type t = f.FieldType;
+				object v = f.GetValue(o);
+				if (v == null)
+				{
+					if (t == typeof(string)) v = "";
+					else if (t.IsArray && t.GetArrayRank() == 1) v = Array.CreateInstance(t.GetElementType(), 0);
+					else if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
+						v = Activator.CreateInstance(t);
+					f.SetValue(o, v);
+				}
+				if (v != null && depth < 3 && t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t))
+					serialized_defaults(v, depth + 1);
+			}
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component GetComponent(Type type) { foreach (Component c in components) if (type.IsInstanceOfType(c)) return c; return null; }
-		public T GetComponent<T>() { foreach (Component c in components) if (c is T) return (T)(object)c; return default(T); }
+		public T GetComponent<T>()
+		{
+			foreach (Component c in components) if (c is T) return (T)(object)c;
+			if (Host.on_missing_component != null && typeof(Component).IsAssignableFrom(typeof(T)))
+			{
+				Component m = Host.on_missing_component(this, typeof(T));
+				if (m != null) return (T)(object)m;
+			}
+			return default(T);
+		}
 		public Component GetComponent(string type) { foreach (Component c in components) if (c.GetType().Name == type) return c; return null; }
 		public T[] GetComponents<T>() { List<T> r = new List<T>(); foreach (Component c in components) if (c is T) r.Add((T)(object)c); return r.ToArray(); }
 		public Component[] GetComponents(Type type) { return components.FindAll(type.IsInstanceOfType).ToArray(); }
@@ -264,6 +308,8 @@ namespace UnityEngine
 
 	public class Component : Object
 	{
+		// A copy made by Instantiate gets its own state where the engine gives it one.
+		internal virtual void on_clone() { }
 		GameObject _gameObject;
 		public GameObject gameObject { get { return _gameObject; } internal set { _gameObject = value; } }
 		public Transform transform { get { return _gameObject.transform; } }
@@ -305,10 +351,11 @@ namespace UnityEngine
 		class invoke_entry { public string method; public float time; public float repeat; }
 		List<invoke_entry> invokes = new List<invoke_entry>();
 		List<Coroutine> routines = new List<Coroutine>();
+		internal override void on_clone() { invokes = new List<invoke_entry>(); routines = new List<Coroutine>(); }
 
 		// Calls a method of this behaviour by name, private ones included, as the engine does.
 		public bool call(string method, object value = null) { return call_message(method, value); }
-		internal bool started;
+		internal bool started, awoken;
 		internal bool call_message(string method, object value)
 		{
 			for (Type t = GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -380,10 +427,14 @@ namespace UnityEngine
 					if (c is MonoBehaviour && ((MonoBehaviour)c).enabled) r.Add((MonoBehaviour)c);
 			return r;
 		}
+		// While a scene loads, Awake waits until every object of it is there (Host.start).
+		public static bool loading;
 		public static void start()
 		{
+			loading = false;
+			foreach (GameObject g in GameObject.roots.ToArray()) g.awake_tree();
 			foreach (MonoBehaviour m in behaviours())
-				if (!m.started && !m.destroyed) { m.started = true; m.call("Start"); }
+				if (!m.started && !m.destroyed && m.enabled && m.gameObject.activeInHierarchy) { m.started = true; m.call("Start"); }
 		}
 		public static void frame(float dt)
 		{
@@ -393,9 +444,17 @@ namespace UnityEngine
 			foreach (MonoBehaviour m in behaviours()) if (!m.destroyed && m.gameObject.activeInHierarchy) m.call("LateUpdate");
 			Input.end_frame();
 		}
+		// A host that builds its scene as the scripts look it up (the tests) answers these: an
+		// object, a child or a component that is not there yet. Unset, a lookup finds nothing, as
+		// in the engine.
+		public static Func<string, GameObject> on_missing_object;
+		public static Func<Transform, string, Transform> on_missing_child;
+		public static Func<GameObject, Type, Component> on_missing_component;
+
 		// A new scene: no objects, the clock and the host's requests back at their start.
 		public static void reset()
 		{
+			on_missing_object = null; on_missing_child = null; on_missing_component = null; loading = false;
 			GameObject.clear_scene();
 			Time.time = Time.realtimeSinceStartup = Time.unscaledTime = Time.timeSinceLevelLoad = 0; Time.timeScale = 1; Time.frameCount = 0;
 			Application.level_requested = null; Application.urls_opened.Clear(); Application.quit_requested = false;

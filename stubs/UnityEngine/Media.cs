@@ -99,6 +99,7 @@ namespace UnityEngine
 		public bool enabled = true;
 		Material _material;
 		public Material[] sharedMaterials = new Material[0];
+		internal override void on_clone() { if (_material != null) _material = new Material(_material); }
 		public Material material { get { if (_material == null) _material = new Material((Shader)null); return _material; } set { _material = value; } }
 		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public Material[] materials { get { return sharedMaterials.Length > 0 ? sharedMaterials : new Material[] { material }; } set { sharedMaterials = value; if (value.Length > 0) _material = value[0]; } }
@@ -235,6 +236,12 @@ namespace UnityEngine
 		public bool playAutomatically = true, animatePhysics;
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		public string playing;
+		internal override void on_clone()
+		{
+			Dictionary<string, AnimationState> copy = new Dictionary<string, AnimationState>();
+			foreach (KeyValuePair<string, AnimationState> kv in states) copy[kv.Key] = new AnimationState { name = kv.Key, clip = kv.Value.clip, wrapMode = kv.Value.wrapMode, speed = kv.Value.speed };
+			states = copy;
+		}
 		public AnimationState this[string name]
 		{
 			get { AnimationState s; if (!states.TryGetValue(name, out s)) { s = new AnimationState { name = name }; states[name] = s; } return s; }

@@ -47,6 +47,7 @@ namespace UnityEngine
 			{
 				Transform next = null;
 				foreach (Transform c in t.children) if (c.name == part) { next = c; break; }
+				if (next == null && Host.on_missing_child != null) next = Host.on_missing_child(t, part);
 				if (next == null) return null;
 				t = next;
 			}

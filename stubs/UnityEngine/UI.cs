@@ -33,6 +33,7 @@ namespace UnityEngine.UI
 	{
 		public Color color = Color.white;
 		Material _material;
+		internal override void on_clone() { base.on_clone(); if (_material != null) _material = new Material(_material); }
 		public virtual Material material { get { if (_material == null) _material = new Material((Shader)null); return _material; } set { _material = value; } }
 		public bool raycastTarget = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }

@@ -11,7 +11,10 @@ namespace UnionAssets.FLE
 		public CEvent(string name, object data) { this.name = name; this.data = data; }
 	}
 
-	/// <summary>A plug-in singleton that reports its results to the listeners added by name.</summary>
+	/// <summary>
+	/// A plug-in singleton that reports its results to the listeners added by name, on the next
+	/// frame, as the native side's answers arrive.
+	/// </summary>
 	public class EventDispatcher<T> : SA_Singleton<T> where T : UnityEngine.MonoBehaviour
 	{
 		Dictionary<string, DataEventHandlerFunction> listeners = new Dictionary<string, DataEventHandlerFunction>();
@@ -21,10 +24,17 @@ namespace UnionAssets.FLE
 			listeners.TryGetValue(name, out g);
 			listeners[name] = g + f;
 		}
-		public void dispatchEvent(string name, object data)
+		List<CEvent> pending = new List<CEvent>();
+		public void dispatchEvent(string name, object data) { pending.Add(new CEvent(name, data)); }
+		void Update()
 		{
-			DataEventHandlerFunction f;
-			if (listeners.TryGetValue(name, out f)) f(new CEvent(name, data));
+			List<CEvent> now = pending;
+			pending = new List<CEvent>();
+			foreach (CEvent e in now)
+			{
+				DataEventHandlerFunction f;
+				if (listeners.TryGetValue(e.name, out f)) f(e);
+			}
 		}
 	}
 }
