@@ -23,6 +23,7 @@ public class NapsmapTests : Scene
 		map.map_file = "napsmap_test";
 		map.allow_undo = true;
 		map.Materials = new Material[0];
+		map.layers_z = new float[] { 0f, 0f };
 		Host.start();
 
 		Assert.Equal(5, map.get_tile_at(1, 0, 0));

@@ -16,6 +16,9 @@ public abstract class Scene : IDisposable
 		PlayerPrefs.file = Path.Combine(Path.GetTempPath(), "game_tests_" + Environment.ProcessId, "prefs.txt");
 		if (File.Exists(PlayerPrefs.file)) File.Delete(PlayerPrefs.file);
 		PlayerPrefs.reload();
+		// A new process: no callback hooked by an earlier game.
+		foreach (FieldInfo f in typeof(game_data).GetFields(BindingFlags.Static | BindingFlags.Public))
+			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
 		new_start();
 	}
 
