@@ -37,7 +37,7 @@ public abstract class RunnerScene : Scene
 		// Only the screens, the camera and the game object's own parts are built on demand; what
 		// the run makes (the player's model, the track) is not.
 		Host.on_missing_child = (t, name) => in_screens(t) ? make(name, t, true).transform : null;
-		Host.on_missing_component = (g, type) => parts.Contains(type) || (type == typeof(BoxCollider) && in_screens(g.transform)) ? part(g, type) : null;
+		Host.on_missing_component = (g, type) => g != game && (parts.Contains(type) || (type == typeof(BoxCollider) && in_screens(g.transform))) ? part(g, type) : null;
 
 		prefabs = make("prefabs").transform;
 		prefabs.gameObject.SetActive(false);
