@@ -356,22 +356,34 @@ namespace UnityEngine
 		// Calls a method of this behaviour by name, private ones included, as the engine does.
 		public bool call(string method, object value = null) { return call_message(method, value); }
 		internal bool started, awoken;
-		internal bool call_message(string method, object value)
+		static Dictionary<(Type, string, Type), MethodInfo> receivers = new Dictionary<(Type, string, Type), MethodInfo>();
+		static MethodInfo receiver(Type type, string method, object value)
 		{
-			for (Type t = GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			var key = (type, method, value == null ? null : value.GetType());
+			MethodInfo found;
+			if (receivers.TryGetValue(key, out found)) return found;
+			for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (m.Name != method) continue;
 					ParameterInfo[] p = m.GetParameters();
 					if (p.Length > 1) continue;
 					if (p.Length == 1 && value != null && !p[0].ParameterType.IsInstanceOfType(value)) continue;
-					object r;
-					try { r = m.Invoke(this, p.Length == 0 ? null : new object[] { value }); }
-					catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
-					if (r is IEnumerator) StartCoroutine((IEnumerator)r);
-					return true;
+					found = m;
+					break;
 				}
-			return false;
+			receivers[key] = found;
+			return found;
+		}
+		internal bool call_message(string method, object value)
+		{
+			MethodInfo m = receiver(GetType(), method, value);
+			if (m == null) return false;
+			object r;
+			try { r = m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { value }); }
+			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+			if (r is IEnumerator) StartCoroutine((IEnumerator)r);
+			return true;
 		}
 
 		public void Invoke(string method, float time) { invokes.Add(new invoke_entry { method = method, time = Time.time + time, repeat = -1 }); }
