@@ -153,16 +153,18 @@ public class hud_wings : MonoBehaviour {
 
 
 /// <summary>
-/// Same easing counter as hud_score, driven by the player's coins.
+/// Same easing counter as hud_score, driven by what value() reads from game_data.
 /// </summary>
-public class hud_coins : MonoBehaviour {
+public abstract class hud_counter : MonoBehaviour {
 
-	private game_data	_gamedata;
+	protected game_data	_gamedata;
 
-	private float		coins;
+	private float		shown;
 	private float		cn_dmp;
 
 	private Text		_text;
+
+	protected abstract float value();
 
 	void Start () 	{
 		_gamedata = game_data.Instance();
@@ -172,131 +174,40 @@ public class hud_coins : MonoBehaviour {
 
 	public void reset()
 	{
-		coins = 0f;
+		shown = 0f;
 		cn_dmp = 0f;
 	}
 
 	void Update () 	{
-		float _coins = (int)_gamedata.plr_data.coins;
-		coins = Mathf.SmoothDamp(coins , _coins , ref cn_dmp , 0.125f , (_coins/1.2f));
+		float _value = (int)value();
+		shown = Mathf.SmoothDamp(shown , _value , ref cn_dmp , 0.125f , (_value/1.2f));
 
-		if (Mathf.Abs(coins-_coins)<=2.0f){
-			coins = _coins;
+		if (Mathf.Abs(shown-_value)<=2.0f){
+			shown = _value;
 			cn_dmp = 0f;
 		}
-		_text.text = Mathf.FloorToInt(coins).ToString();
+		_text.text = Mathf.FloorToInt(shown).ToString();
 	}
 }
 
-
-/// <summary>
-/// Same easing counter as hud_score, driven by the player's potions.
-/// </summary>
-public class hud_potions : MonoBehaviour {
-
-	private game_data	_gamedata;
-
-	private float		potions;
-	private float		cn_dmp;
-
-	private Text		_text;
-
-	void Start () 	{
-		_gamedata = game_data.Instance();
-
-		_text = transform.FindChild("text").gameObject.GetComponent<Text>();
-	}
-
-	public void reset()
-	{
-		potions = 0f;
-		cn_dmp = 0f;
-	}
-
-	void Update () 	{
-		float _potions = (int)_gamedata.plr_data.potions;
-		potions = Mathf.SmoothDamp(potions , _potions , ref cn_dmp , 0.125f , (_potions/1.2f));
-
-		if (Mathf.Abs(potions-_potions)<=2.0f){
-			potions = _potions;
-			cn_dmp = 0f;
-		}
-		_text.text = Mathf.FloorToInt(potions).ToString();
-	}
+/// <summary>The player's coins.</summary>
+public class hud_coins : hud_counter {
+	protected override float value() {return _gamedata.plr_data.coins;}
 }
 
-
-/// <summary>
-/// Same easing counter as hud_score, driven by the run's meters.
-/// </summary>
-public class hud_distance : MonoBehaviour {
-
-	private game_data	_gamedata;
-
-	private float		meters;
-	private float		cn_dmp;
-
-	private Text		_text;
-
-	void Start () 	{
-		_gamedata = game_data.Instance();
-
-		_text = transform.FindChild("text").gameObject.GetComponent<Text>();
-	}
-
-	public void reset()
-	{
-		meters = 0f;
-		cn_dmp = 0f;
-	}
-
-	void Update () 	{
-		float _meters = (int)_gamedata.temp_meters;
-		meters = Mathf.SmoothDamp(meters , _meters , ref cn_dmp , 0.125f , (_meters/1.2f));
-
-		if (Mathf.Abs(meters-_meters)<=2.0f){
-			meters = _meters;
-			cn_dmp = 0f;
-		}
-		_text.text = Mathf.FloorToInt(meters).ToString();
-	}
+/// <summary>The player's potions.</summary>
+public class hud_potions : hud_counter {
+	protected override float value() {return _gamedata.plr_data.potions;}
 }
 
+/// <summary>The run's meters.</summary>
+public class hud_distance : hud_counter {
+	protected override float value() {return _gamedata.temp_meters;}
+}
 
-/// <summary>
-/// Same easing counter as hud_score, driven by the coins collected in the run.
-/// </summary>
-public class hud_coins_collected : MonoBehaviour {
-
-	private game_data	_gamedata;
-
-	private float		coins;
-	private float		cn_dmp;
-
-	private Text		_text;
-
-	void Start () 	{
-		_gamedata = game_data.Instance();
-
-		_text = transform.FindChild("text").gameObject.GetComponent<Text>();
-	}
-
-	public void reset()
-	{
-		coins = 0f;
-		cn_dmp = 0f;
-	}
-
-	void Update () 	{
-		float _coins = (int)_gamedata.temp_coins;
-		coins = Mathf.SmoothDamp(coins , _coins , ref cn_dmp , 0.125f , (_coins/1.2f));
-
-		if (Mathf.Abs(coins-_coins)<=2.0f){
-			coins = _coins;
-			cn_dmp = 0f;
-		}
-		_text.text = Mathf.FloorToInt(coins).ToString();
-	}
+/// <summary>The coins collected in the run.</summary>
+public class hud_coins_collected : hud_counter {
+	protected override float value() {return _gamedata.temp_coins;}
 }
 
 
