@@ -309,10 +309,12 @@ namespace UnityEngine
 		public float normalizedTime, length;
 		public bool IsName(string n) { return Animator.StringToHash(n) == nameHash || Animator.StringToHash(n) == fullPathHash; }
 	}
+	[Serializable]
 	public class AnimationCurve
 	{
 		public Keyframe[] keys;
 		public WrapMode preWrapMode, postWrapMode;
+		public AnimationCurve() { keys = new Keyframe[0]; }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		public int length { get { return keys.Length; } }
 		// Linear between the keys.
