@@ -48,6 +48,7 @@ public abstract class RunnerScene : Scene
 		screen("CHEST").AddComponent<chests_shop>();
 		screen("LEGENDA").AddComponent<legenda>();
 		make("score_table", screen("SCORES").transform).AddComponent<score_table>();
+		make("score_table", screen("RESULTS").transform).AddComponent<score_table>();
 		screen("TIP").AddComponent<tip>();
 		game = screen("game");
 		game.AddComponent<AudioSource>();
@@ -65,7 +66,7 @@ public abstract class RunnerScene : Scene
 		cam.AddComponent<camera_run>();
 		make("crystals", cam.transform).AddComponent<hud_crystals>();
 
-		foreach (string s in new[] { "HISCORE", "PAUSE", "ACHIEVEMENTS", "MISSIONS", "RESULTS", "STORE", "INTRO", "FRONTEND" })
+		foreach (string s in new[] { "HISCORE", "PAUSE", "ACHIEVEMENTS", "MISSIONS", "STORE", "INTRO", "FRONTEND" })
 			screen(s);
 		screen("HUD").AddComponent<hud_run>();
 		screen("RESURRECT").AddComponent<resurrect>();
