@@ -9,8 +9,11 @@ public class DailyTests : RunnerScene
 	{
 		game_data gd = game_data.Instance();
 		gd.plr_data.current_crystal = 3;
+		// The menu's daily button flags the prize.
+		Transform dot = make("dot", make("btn_daily", GameObject.Find("FRONTEND").transform).AddComponent<day_button>().transform).transform;
 		Host.start();
 		frames(5);
+		Assert.Equal("!", dot.FindChild("txt").GetComponent<UnityEngine.UI.Text>().text);
 		game.SendMessage("button_click", new[] { (int)GameState.Daily, 0 });
 		frames(20);
 		Assert.Equal(GameState.Daily, run.get_state());
