@@ -663,6 +663,9 @@ public partial class runner : MonoBehaviour {
 		case 99:
 			if(state == GameState.Pause){
 				pause_exit();
+			}else if(state == GameState.Map){
+				// On the map, back closes an open quest or area panel first, else it is the map's own back.
+				if(!map.GetComponent<map>().close_quest()) map.GetComponent<map>().button_click(fn);
 			}else{
 				action(prev_state);
 			}

@@ -96,6 +96,13 @@ public class MapTests : RunnerScene
 		canvas_button rb = map_screen.transform.FindChild("canvas_quests").FindChild("roam_button(Clone)").GetComponent<canvas_button>();
 		Assert.Equal(0, rb.data);
 		map_screen.button_click(new[] { rb.function_id, rb.data });
+		// Back closes the panel first.
+		Transform area_panel = map_screen.transform.FindChild("canvas").FindChild("area_panel");
+		Input.keys_down.Add(KeyCode.Escape);
+		frames(5);
+		Assert.False(area_panel.gameObject.activeSelf);
+		Assert.Equal(GameState.Map, run.get_state());
+		map_screen.button_click(new[] { rb.function_id, rb.data });
 		Assert.Equal("area_0", map_screen.transform.FindChild("canvas").FindChild("area_panel").FindChild("txt").GetComponent<Text>().text);
 		map_screen.button_click(new[] { 1001, 0 });
 		Assert.Equal(0, (int)gd.plr_data.current_area);
