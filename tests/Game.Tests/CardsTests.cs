@@ -1,0 +1,60 @@
+using UnityEngine;
+using Xunit;
+
+public class CardsTests : RunnerScene
+{
+	game_data gd;
+
+	public CardsTests()
+	{
+		// Two cards, each with its model (marked by a "face" child); the second is the player's.
+		arthur_shop_items items = run.prefab_parameters.GetComponent<arthur_shop_items>();
+		arthur_card second = prefab("card_b").AddComponent<arthur_card>();
+		items.cards = new[] { items.cards[0], second.transform };
+		foreach (Transform c in items.cards)
+			make("face", c.GetComponent<arthur_card>().model_prefab = prefab("model_" + c.name).transform);
+		Host.start();
+		frames(5);
+		gd = game_data.Instance();
+	}
+
+	static void drag(float dx)
+	{
+		Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+		Input.mouse_buttons[0] = true;
+		frames(1);
+		Input.mousePosition += new Vector3(dx * Screen.width, 0, 0);
+		frames(1);
+		Input.mouse_buttons[0] = false;
+		frames(5);
+	}
+
+	[Fact]
+	public void the_cards_screen_shows_a_card_not_won_on_its_stand_and_a_won_card_with_its_model()
+	{
+		gd.plr_data.obtain_card(1);
+		game.SendMessage("button_click", new[] { (int)GameState.CardsShop, 0 });
+		frames(20);
+		Assert.Equal(GameState.CardsShop, run.get_state());
+		cards_shop screen = GameObject.Find("CARDS").GetComponent<cards_shop>();
+		Assert.Null(GameObject.Find("CARDS/_man_/object/face"));
+
+		screen.camera.transform.position = new Vector3(0.2f, 0, -2);
+		drag(-0.06f);
+		Assert.NotNull(GameObject.Find("CARDS/_man_/object/face"));
+
+		Input.keys_down.Add(KeyCode.Escape);
+		frames(20);
+		Assert.Equal(GameState.FrontEnd, run.get_state());
+	}
+
+	[Fact]
+	public void the_collectibles_screen_counts_the_collectibles_won()
+	{
+		for (int i = 0; i < 2; i++) gd.assign_bonus(gd.choose_bonus(true, 1, true), 1);
+		game.SendMessage("button_click", new[] { (int)GameState.Collectibles, 0 });
+		frames(20);
+		Assert.Equal(GameState.Collectibles, run.get_state());
+		Assert.Equal("2", GameObject.Find("COLLECTIBLES/counter_prefab(Clone)/panel/txt").GetComponent<UnityEngine.UI.Text>().text);
+	}
+}
