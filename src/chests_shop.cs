@@ -424,6 +424,7 @@ public class chests_shop : MonoBehaviour
 											
 										deployed_bdata = bdata[n]; 
 									}
+									chest_opened = true;
 									
 									bonus_units = bdata[n].units;
 									bonus = obj;
@@ -469,11 +470,7 @@ public class chests_shop : MonoBehaviour
 						gameObject.GetComponent<AudioSource>().PlayOneShot(sound_deploy);
 					}
 
-					// Saves and sets chest_opened on every press edge once input is active, even
-					// when nothing was hit.
 					_gamedata.save();
-
-					chest_opened = true;
 				}
 			}
 			else

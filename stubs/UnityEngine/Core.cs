@@ -415,7 +415,7 @@ namespace UnityEngine
 		public static void print(object message) { Debug.Log(message); }
 	}
 
-	// The host's loop, as the engine runs a frame: Start once, then Update and LateUpdate on every
+	// The host's loop, as the engine runs a frame: Start once, before any of the Update methods, then Update and LateUpdate on every
 	// active, enabled behaviour, with its due Invokes and coroutines.
 	public static class Host
 	{
@@ -441,6 +441,8 @@ namespace UnityEngine
 			Time.step(dt);
 			start();
 			foreach (MonoBehaviour m in behaviours()) if (!m.destroyed && m.gameObject.activeInHierarchy) { m.call("Update"); m.run_timers(); }
+			// One made or shown during Update starts before its first LateUpdate.
+			start();
 			foreach (MonoBehaviour m in behaviours()) if (!m.destroyed && m.gameObject.activeInHierarchy) m.call("LateUpdate");
 			Input.end_frame();
 		}
