@@ -441,6 +441,8 @@ namespace UnityEngine
 			Time.step(dt);
 			start();
 			foreach (MonoBehaviour m in behaviours()) if (!m.destroyed && m.gameObject.activeInHierarchy) { m.call("Update"); m.run_timers(); }
+			// What Update switched on starts before its first LateUpdate.
+			start();
 			foreach (MonoBehaviour m in behaviours()) if (!m.destroyed && m.gameObject.activeInHierarchy) m.call("LateUpdate");
 			Input.end_frame();
 		}

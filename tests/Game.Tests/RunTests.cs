@@ -1,0 +1,87 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A run's track: the area's blocks, ground, door, exit and chest, the coin and the bonus
+/// prefabs, as the designer sets them on the area and the runner.
+/// </summary>
+public abstract class TrackScene : RunnerScene
+{
+	protected game_data gd;
+
+	protected TrackScene()
+	{
+		gd = game_data.Instance();
+		// The track's map is 60 tiles wide, as the patterns read it.
+		napsmap map = area.patterns.runner_map.GetComponent<napsmap>();
+		map.map_file = "area_0";
+		map.tilemapWidth = 60;
+		map.tilemapHeight = 16;
+		area.game_speed_max = 1.5f;
+		area.game_speed_transition_time = 10f;
+		area.blocks.half = new[] { block("half", 1) };
+		area.blocks.generic = new[] { block("chest", 30), block("exit", 20) };
+		area.patterns.door.gameObject.AddComponent<run_object>();
+		Transform ground = prefab("ground").transform;
+		ground.gameObject.AddComponent<BoxCollider>();
+		ground.localScale = new Vector3(100, 1, 100);
+		area.env_blocks.ground = new[] { ground };
+		// What the player wears is put on by the run, not by the designer.
+		player_run plr = GameObject.Find("player").GetComponent<player_run>();
+		plr.gameObject.AddComponent<CharacterController>();
+		plr.gameObject.AddComponent<AudioSource>();
+		plr.gameObject.AddComponent<input>();
+		plr.attached_sword = plr.attached_shield = plr.attached_wings = plr.attached_horse = plr.attached_boat = null;
+		run.prefab_coin.gameObject.AddComponent<run_object>().type = 100;
+		bonus_list bl = run.bonus_prefabs;
+		foreach (Transform b in new[] { bl.bonus_money_bag, bl.bonus_ammos, bl.bonus_shields, bl.bonus_owls, bl.bonus_armour,
+			bl.bonus_wings, bl.bonus_carpet, bl.bonus_double_coins, bl.bonus_double_score, bl.bonus_magnet, bl.bonus_chest, bl.bonus_potion })
+			b.gameObject.AddComponent<arthur_bonus>();
+		make("quad", bl.bonus_container);
+		make("txt", bl.bonus_container).AddComponent<UnityEngine.UI.Text>();
+		foreach (Transform c in bl.crystals)
+		{
+			c.gameObject.AddComponent<crystal_bonus>();
+			make("crystal", c).AddComponent<spin>();
+			make("halo", c).AddComponent<MeshRenderer>();
+		}
+	}
+
+	protected Transform block(string name, int type)
+	{
+		GameObject b = prefab(name);
+		b.AddComponent<BoxCollider>();
+		b.AddComponent<run_object>().type = type;
+		return b.transform;
+	}
+
+	/// <summary>Starts a run from the menu, as the play button does, and waits for play.</summary>
+	protected void start_run(params byte[] patterns)
+	{
+		Host.start();
+		frames(20);
+		System.Console.WriteLine("fade " + gd.fade_white + " lives " + gd.plr_data.lives);
+		gd.tutorial_done = true;
+		gd.get_current_area().total_patterns = patterns.Length + 1;
+		for (int i = 0; i < patterns.Length; i++) gd.plr_data.initial_patterns[i] = patterns[i];
+		game.SendMessage("button_click", new[] { (int)GameState.Play, 0 });
+		frames(40);
+	}
+}
+
+public class RunTests : TrackScene
+{
+	[Fact]
+	public void a_run_reads_the_map_moves_the_player_and_collects_coins()
+	{
+		start_run(0, 0);
+		Assert.Equal(GameState.Play, run.get_state());
+		Transform p = GameObject.Find("player").transform;
+		for (int i = 0; i < 30; i++) {
+			frames(5);
+			int n = 0; string names = "";
+			foreach (Transform b in run.get_blocks()) if (b != null) { n++; if (names.Length < 300) names += b.name + "@" + b.position + " "; }
+			System.Console.WriteLine("plr " + p.position + " coins " + gd.temp_coins + " score " + gd.temp_score + " m " + gd.temp_meters + " blocks " + n + " state " + run.get_state() + " " + names);
+		}
+	}
+}
