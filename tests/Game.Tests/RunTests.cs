@@ -66,22 +66,56 @@ public abstract class TrackScene : RunnerScene
 		for (int i = 0; i < patterns.Length; i++) gd.plr_data.initial_patterns[i] = patterns[i];
 		game.SendMessage("button_click", new[] { (int)GameState.Play, 0 });
 		frames(40);
+		// The HUD is an overlay canvas: its buttons are hit in screen space, at their own place.
+		foreach (canvas_button b in GameObject.Find("HUD").GetComponentsInChildren<canvas_button>(true)) b.camera = null;
 	}
 }
 
 public class RunTests : TrackScene
 {
 	[Fact]
-	public void a_run_reads_the_map_moves_the_player_and_collects_coins()
+	public void a_run_reads_the_map_and_the_player_moves_jumps_rolls_and_collects_coins_shown_on_the_hud()
 	{
 		start_run(0, 0);
 		Assert.Equal(GameState.Play, run.get_state());
-		Transform p = GameObject.Find("player").transform;
-		for (int i = 0; i < 30; i++) {
-			frames(5);
-			int n = 0; string names = "";
-			foreach (Transform b in run.get_blocks()) if (b != null) { n++; if (names.Length < 300) names += b.name + "@" + b.position + " "; }
-			System.Console.WriteLine("plr " + p.position + " coins " + gd.temp_coins + " score " + gd.temp_score + " m " + gd.temp_meters + " blocks " + n + " state " + run.get_state() + " " + names);
-		}
+		Transform plr = run.get_player();
+		frames(10);
+		// The coins of the middle lane are picked up on the way; the half block stands on the right.
+		Assert.True(gd.temp_coins >= 4);
+		Assert.Contains(run.get_blocks(), b => b != null && b.name == "half(Clone)" && b.position.x == 1);
+
+		Input.keys_down.Add(KeyCode.LeftArrow);
+		frames(10);
+		Assert.Equal(-1, plr.position.x, 1);
+		// A swipe to the right, mouse held down.
+		Input.mouse_buttons[0] = true;
+		for (int x = 300; x <= 700; x += 200) { Input.mousePosition = new Vector3(x, 300, 0); frames(1); }
+		Input.mouse_buttons[0] = false;
+		frames(10);
+		Assert.Equal(0, plr.position.x, 1);
+
+		// A jump, and a second one in the air with wings.
+		gd.plr_data.wings = 1;
+		Input.keys_down.Add(KeyCode.UpArrow);
+		frames(2);
+		Assert.True(plr.position.y > 0.3f);
+		Input.keys_down.Add(KeyCode.UpArrow);
+		frames(1);
+		Assert.Equal(0, (int)gd.plr_data.wings);
+		frames(10);
+		// A roll on the ground.
+		plr.GetComponent<CharacterController>().isGrounded = true;
+		Input.keys_down.Add(KeyCode.DownArrow);
+		frames(1);
+		Assert.Equal("Dash", plr.FindChild("_man_").GetComponent<Animator>().playing);
+
+		float score = gd.temp_score, meters = gd.temp_meters;
+		int coins = gd.temp_coins;
+		frames(50);
+		Assert.True(gd.temp_score > score && gd.temp_meters > meters);
+		Assert.True(gd.temp_coins > coins);
+		Transform hud = GameObject.Find("HUD").transform.FindChild("hud_canvas");
+		Assert.Equal(((int)gd.temp_score).ToString(), hud.FindChild("panel_m").FindChild("txt").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal(gd.temp_coins.ToString(), hud.FindChild("panel_c").FindChild("txt").GetComponent<UnityEngine.UI.Text>().text);
 	}
 }
