@@ -321,11 +321,11 @@ public class game_data {
 	// ---------------------------------------------------------------- bonuses
 
 	/// <summary>
-	/// A bonus for the track: any run bonus; an external one (released by an object) is never a
-	/// crystal.
+	/// A bonus for the track: any run bonus; one released by an object (not external: the map's
+	/// markers are) is never a crystal.
 	/// </summary>
 	public bonus_data choose_game_bonus(bool external) {
-		int first = external ? 1 : 0;
+		int first = external ? 0 : 1;
 		return make_bonus(game_bonuses[UnityEngine.Random.Range(first, game_bonuses.Length)], 1);
 	}
 

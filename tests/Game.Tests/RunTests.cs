@@ -18,6 +18,8 @@ public abstract class TrackScene : RunnerScene
 		map.tilemapWidth = 60;
 		map.tilemapHeight = 16;
 		area.game_speed_max = 1.5f;
+		// No physics: the player is not pulled through a floor that is not there.
+		run.prefab_parameters.GetComponent<parameters_run>().player_gravity = 0;
 		area.game_speed_transition_time = 10f;
 		area.blocks.half = new[] { block("half", 1) };
 		area.blocks.generic = new[] { block("chest", 30), block("exit", 20) };
@@ -56,6 +58,9 @@ public abstract class TrackScene : RunnerScene
 	}
 
 	/// <summary>Starts a run from the menu, as the play button does, and waits for play.</summary>
+	/// <summary>Frames from the play button to the test's first look.</summary>
+	protected int wait = 40;
+
 	protected void start_run(params byte[] patterns)
 	{
 		Host.start();
@@ -65,7 +70,7 @@ public abstract class TrackScene : RunnerScene
 		gd.get_current_area().total_patterns = patterns.Length + 1;
 		for (int i = 0; i < patterns.Length; i++) gd.plr_data.initial_patterns[i] = patterns[i];
 		game.SendMessage("button_click", new[] { (int)GameState.Play, 0 });
-		frames(40);
+		frames(wait);
 		// The HUD is an overlay canvas: its buttons are hit in screen space, at their own place.
 		foreach (canvas_button b in GameObject.Find("HUD").GetComponentsInChildren<canvas_button>(true)) b.camera = null;
 	}
