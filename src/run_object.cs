@@ -974,7 +974,7 @@ public class run_object : MonoBehaviour
 		if(boss || mini_boss)
 		{
 			Transform plr=_game.get_player();
-			if(_game.get_state()==GameState.Start || _game.get_state()==GameState.ExitArea)
+			if(_game.get_state()==GameState.Play || _game.get_state()==GameState.ExitArea)
 			{
 				if(_game.get_pause_time()<=0 && wait_boss_time>0)
 				{
@@ -1119,7 +1119,7 @@ public class run_object : MonoBehaviour
 			      			      		
 		// Moving objects stay parked until the game offset reaches the offset their pattern
 		// started at.
-		if(_game.get_state()==GameState.Start && idle && _game.get_offset()>=pattern_start)
+		if(_game.get_state()==GameState.Play && idle && _game.get_offset()>=pattern_start)
 		{
 			idle=false;
 		}
@@ -1205,7 +1205,7 @@ public class run_object : MonoBehaviour
 			}
 		}
 
-		if(_game.get_state()==GameState.Start && entering_time>0)
+		if(_game.get_state()==GameState.Play && entering_time>0)
 		{
 			// entering_time falls at entering_speed per second and stops at 0. It is only counted
 			// down from positive values, so an unreleased coin stays at -1 and hidden.
@@ -1216,7 +1216,7 @@ public class run_object : MonoBehaviour
 			}
 		}
 			      
-		if(_game.get_state()==GameState.Start)
+		if(_game.get_state()==GameState.Play)
 		{
 			if(( efx_prefab!=null || efx_tremble) && !efx_done || efx_events.Length>0)
 			{
@@ -1321,7 +1321,7 @@ public class run_object : MonoBehaviour
 				Transform plr=_game.get_player();
 				// The magnet pulls only coins in the same layer as the player (sky or ground) and
 				// within 3 units along z.
-				if(drawing && _game.get_state()==GameState.Start && _game.get_magnet_time()>0)
+				if(drawing && _game.get_state()==GameState.Play && _game.get_magnet_time()>0)
 				{
 					bool ok=true;
 					if(_game.is_flying() && !on_sky)
@@ -1344,7 +1344,7 @@ public class run_object : MonoBehaviour
 				}
 			}
 			
-	        	if(_game.get_state()==GameState.Start || _game.get_state()==GameState.ExitArea)
+	        	if(_game.get_state()==GameState.Play || _game.get_state()==GameState.ExitArea)
 			{
 				// Activation fires once, when the object's z comes within activation_distance of
 				// the game offset; anim_done then blocks a second trigger.

@@ -299,8 +299,10 @@ namespace UnityEngine
 		// The state that the last Play named; its full path is taken on the base layer.
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{
+			// nameHash is the engine's old name of the full path hash.
 			string s = playing ?? "";
-			return new AnimatorStateInfo { nameHash = StringToHash(s), fullPathHash = StringToHash(s.Contains(".") ? s : "Base Layer." + s) };
+			int full = StringToHash(s.Contains(".") ? s : "Base Layer." + s);
+			return new AnimatorStateInfo { nameHash = full, fullPathHash = full };
 		}
 	}
 	public struct AnimatorStateInfo
@@ -309,10 +311,11 @@ namespace UnityEngine
 		public float normalizedTime, length;
 		public bool IsName(string n) { return Animator.StringToHash(n) == nameHash || Animator.StringToHash(n) == fullPathHash; }
 	}
-	public class AnimationCurve
+	[Serializable] public class AnimationCurve
 	{
 		public Keyframe[] keys;
 		public WrapMode preWrapMode, postWrapMode;
+		public AnimationCurve() : this(new Keyframe[0]) { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		public int length { get { return keys.Length; } }
 		// Linear between the keys.

@@ -4,18 +4,28 @@ using Xunit;
 public class BonusTests : TrackScene
 {
 	[Fact]
-	public void the_maps_bonus_is_spawned_collected_and_assigned_double_coins_counting_the_next_coins_twice()
+	public void bonuses_spawn_from_the_map_and_a_broken_jar_and_double_coins_count_the_next_coins_twice()
 	{
-		wait = 10;
-		start_run(1, 0);
-		arthur_bonus b = run.get_player().parent.GetComponentInChildren<arthur_bonus>();
-		// A run bonus, on its own prefab, in the middle lane.
-		Assert.Contains(run.bonus_prefabs.GetType().GetFields(), f => f.GetValue(run.bonus_prefabs) is Transform t && b.name == t.name + "(Clone)");
-		Assert.Equal(0, b.transform.position.x, 1);
+		start_run(0, 1);
+		Transform plr = run.get_player();
+		while (plr.position.z < 50) frames(1);
+		// The map's bonus waits on the left lane, away from the player.
+		Transform layer = plr.parent;
+		Assert.Equal(1, layer.GetComponentsInChildren<arthur_bonus>().Length + layer.GetComponentsInChildren<crystal_bonus>().Length);
+		int coins = gd.temp_coins;
+
+		// A roll breaks the jar ahead, which lets a bonus out; this one is double coins.
+		plr.GetComponent<CharacterController>().isGrounded = true;
+		Input.keys_down.Add(KeyCode.DownArrow);
+		frames(1);
+		Transform jar = System.Array.Find(run.get_blocks(), b => b != null && b.name == "jar(Clone)");
+		plr.SendMessage("OnControllerColliderHit", new ControllerColliderHit { collider = jar.GetComponent<Collider>(), normal = new Vector3(0, 0, -1) });
+		frames(1);
+		Assert.True(jar == null);
+		arthur_bonus b = System.Array.Find(layer.GetComponentsInChildren<arthur_bonus>(), x => x.transform.position.x == 0);
 		b.bonus = BonusType.DoubleCoins;
-		frames(60);
-		Assert.Equal(10, gd.temp_coins);
-		Assert.True(b == null);
+		frames(40);
+		Assert.Equal(coins + 10, gd.temp_coins);
 	}
 
 	[Fact]

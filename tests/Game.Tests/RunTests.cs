@@ -22,12 +22,20 @@ public abstract class TrackScene : RunnerScene
 		run.prefab_parameters.GetComponent<parameters_run>().player_gravity = 0;
 		area.game_speed_transition_time = 10f;
 		area.blocks.half = new[] { block("half", 1) };
-		area.blocks.generic = new[] { block("chest", 30), block("exit", 20) };
+		area.blocks.generic = new[] { block("chest", 30), block("exit", 20), block("jar", 30) };
+		run_object jar = area.blocks.generic[2].GetComponent<run_object>();
+		jar.life = 1;
+		jar.release_bonus = true;
+		// The chest breaks at one hit and lets its coins go.
+		run_object chest = area.blocks.generic[0].GetComponent<run_object>();
+		chest.sub_type = chest.life = 1;
+		chest.release_bonus = true;
 		area.patterns.door.gameObject.AddComponent<run_object>();
 		Transform ground = prefab("ground").transform;
 		ground.gameObject.AddComponent<BoxCollider>();
 		ground.localScale = new Vector3(100, 1, 100);
 		area.env_blocks.ground = new[] { ground };
+		make("glow", GameObject.Find("HUD").transform.FindChild("hud_canvas").FindChild("checkpoint").FindChild("halo_big"));
 		// What the player wears is put on by the run, not by the designer.
 		player_run plr = GameObject.Find("player").GetComponent<player_run>();
 		plr.gameObject.AddComponent<CharacterController>();

@@ -1,0 +1,62 @@
+using UnityEngine;
+using Xunit;
+
+public class ObstacleTests : TrackScene
+{
+	public ObstacleTests()
+	{
+		// The area after this one, on the same track.
+		area_descriptor next = prefab("area_1").AddComponent<area_descriptor>();
+		next.transform.SetParent(run.prefab_areas, false);
+		next.blocks = area.blocks;
+		next.env_blocks = area.env_blocks;
+		next.patterns = area.patterns;
+		next.game_speed_max = area.game_speed_max;
+		next.game_speed_transition_time = area.game_speed_transition_time;
+	}
+
+	Transform find(string name) { return System.Array.Find(run.get_blocks(), b => b != null && b.name == name + "(Clone)"); }
+
+	void hit(Transform block)
+	{
+		run.get_player().SendMessage("OnControllerColliderHit", new ControllerColliderHit { collider = block.GetComponent<Collider>(), normal = new Vector3(0, 0, -1) });
+	}
+
+	[Fact]
+	public void a_shield_smashes_a_block_a_weapon_breaks_the_chest_whose_coins_are_taken_and_the_exit_leads_to_the_next_area()
+	{
+		gd.plr_data.shields = 1;
+		gd.plr_data.ammos = 1;
+		start_run(0, 2);
+		player_run plr = run.get_player_run();
+		Input.keys_down.Add(KeyCode.Space);
+		frames(1);
+		Assert.Equal(0, (int)gd.plr_data.shields);
+		Transform half = find("half");
+		hit(half);
+		frames(1);
+		Assert.True(half == null);
+		Assert.False(plr.get_dead());
+
+		// The chest's coins wait for it to break.
+		frames(60);
+		Transform chest = find("chest");
+		int coins = gd.temp_coins;
+		Assert.All(run.get_blocks(), b => Assert.True(b == null || b.GetComponent<run_object>().type != 100 || !b.GetComponent<run_object>().get_drawed()));
+		Input.keys_down.Add((KeyCode)306);
+		frames(1);
+		arthur_weapon weapon = System.Array.Find(Object.FindObjectsOfType<arthur_weapon>(), w => w.name == "weapon(Clone)");
+		Assert.Equal(0, (int)gd.plr_data.ammos);
+		weapon.SendMessage("OnCollisionEnter", new Collision { collider = chest.GetComponent<Collider>() });
+		frames(70);
+		Assert.True(chest == null);
+		Assert.Equal(coins + 5, gd.temp_coins);
+
+		frames(20);
+		hit(find("exit"));
+		Assert.Equal(GameState.ExitArea, run.get_state());
+		frames(40);
+		Assert.Equal(1, (int)gd.plr_data.current_area);
+		Assert.Equal(GameState.StartGame, run.get_state());
+	}
+}
