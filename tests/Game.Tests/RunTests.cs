@@ -18,15 +18,15 @@ public abstract class TrackScene : RunnerScene
 		map.tilemapWidth = 60;
 		map.tilemapHeight = 16;
 		area.game_speed_max = 1.5f;
+		area.game_speed_transition_time = 10f;
 		// No physics: the player is not pulled through a floor that is not there.
 		run.prefab_parameters.GetComponent<parameters_run>().player_gravity = 0;
-		area.game_speed_transition_time = 10f;
 		area.blocks.half = new[] { block("half", 1) };
+		// The chest and the jar break at one hit: the chest lets its coins go, the jar a bonus.
 		area.blocks.generic = new[] { block("chest", 30), block("exit", 20), block("jar", 30) };
 		run_object jar = area.blocks.generic[2].GetComponent<run_object>();
 		jar.life = 1;
 		jar.release_bonus = true;
-		// The chest breaks at one hit and lets its coins go.
 		run_object chest = area.blocks.generic[0].GetComponent<run_object>();
 		chest.sub_type = chest.life = 1;
 		chest.release_bonus = true;
@@ -35,12 +35,13 @@ public abstract class TrackScene : RunnerScene
 		ground.gameObject.AddComponent<BoxCollider>();
 		ground.localScale = new Vector3(100, 1, 100);
 		area.env_blocks.ground = new[] { ground };
+		// The checkpoint halo's glow.
 		make("glow", GameObject.Find("HUD").transform.FindChild("hud_canvas").FindChild("checkpoint").FindChild("halo_big"));
-		// What the player wears is put on by the run, not by the designer.
 		player_run plr = GameObject.Find("player").GetComponent<player_run>();
 		plr.gameObject.AddComponent<CharacterController>();
 		plr.gameObject.AddComponent<AudioSource>();
 		plr.gameObject.AddComponent<input>();
+		// What the player wears is put on by the run, not by the designer.
 		plr.attached_sword = plr.attached_shield = plr.attached_wings = plr.attached_horse = plr.attached_boat = null;
 		run.prefab_coin.gameObject.AddComponent<run_object>().type = 100;
 		bonus_list bl = run.bonus_prefabs;
@@ -65,15 +66,14 @@ public abstract class TrackScene : RunnerScene
 		return b.transform;
 	}
 
-	/// <summary>Starts a run from the menu, as the play button does, and waits for play.</summary>
 	/// <summary>Frames from the play button to the test's first look.</summary>
 	protected int wait = 40;
 
+	/// <summary>Starts a run on these patterns (then the exit) with the play button.</summary>
 	protected void start_run(params byte[] patterns)
 	{
 		Host.start();
 		frames(20);
-		System.Console.WriteLine("fade " + gd.fade_white + " lives " + gd.plr_data.lives);
 		gd.tutorial_done = true;
 		gd.get_current_area().total_patterns = patterns.Length + 1;
 		for (int i = 0; i < patterns.Length; i++) gd.plr_data.initial_patterns[i] = patterns[i];
