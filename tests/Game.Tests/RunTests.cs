@@ -14,7 +14,6 @@ public abstract class TrackScene : RunnerScene
 		gd = game_data.Instance();
 		// The track's map is 60 tiles wide, as the patterns read it.
 		napsmap map = area.patterns.runner_map.GetComponent<napsmap>();
-		map.map_file = "area_0";
 		map.tilemapWidth = 60;
 		map.tilemapHeight = 16;
 		area.game_speed_max = 1.5f;

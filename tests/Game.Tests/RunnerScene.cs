@@ -94,7 +94,7 @@ public abstract class RunnerScene : Scene
 		run.bonus_prefabs.crystals = new[] { prefab("crystal_0").transform, prefab("crystal_1").transform, prefab("crystal_2").transform };
 
 		// One of each: a character with its skin, an armour, a shield, a weapon and an owl, and
-		// one area whose track is the map "test".
+		// one area whose track is the map "area_0".
 		items.characters = new[] { item<arthur_character>("character", 0) };
 		arthur_character chr = items.characters[0].GetComponent<arthur_character>();
 		chr.skins = new[] { model("skin") };
@@ -107,7 +107,7 @@ public abstract class RunnerScene : Scene
 		area = prefab("area_0").AddComponent<area_descriptor>();
 		area.transform.SetParent(run.prefab_areas, false);
 		area.patterns.runner_map = prefab("runner_map").transform;
-		area.patterns.runner_map.gameObject.AddComponent<napsmap>().map_file = "test";
+		area.patterns.runner_map.gameObject.AddComponent<napsmap>().map_file = "area_0";
 		map map_screen = GameObject.Find("MAP").GetComponent<map>();
 		map_screen.prefab_map = prefab("map").transform;
 		make("area_0", map_screen.prefab_map).AddComponent<areainfo>().area_prefab = area.transform;
