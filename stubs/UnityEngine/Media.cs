@@ -299,8 +299,10 @@ namespace UnityEngine
 		// The state that the last Play named; its full path is taken on the base layer.
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{
+			// nameHash is the engine's old name of the full path hash.
 			string s = playing ?? "";
-			return new AnimatorStateInfo { nameHash = StringToHash(s), fullPathHash = StringToHash(s.Contains(".") ? s : "Base Layer." + s) };
+			int full = StringToHash(s.Contains(".") ? s : "Base Layer." + s);
+			return new AnimatorStateInfo { nameHash = full, fullPathHash = full };
 		}
 	}
 	public struct AnimatorStateInfo
