@@ -88,24 +88,22 @@ public class GameDataTests : Scene
 	}
 
 	[Fact]
-	public void a_string_is_looked_up_and_a_missing_one_keeps_its_key()
+	public void the_language_pack_fills_the_strings_and_a_missing_one_keeps_its_key()
 	{
 		game_data data = game_data.Instance();
-		data.init_strings(16);
-		data.add_string(new[] { "str_play", "Play", "Gioca", "Jouer", "Spielen", "Jugar", "f" });
-		data.add_string(new[] { "str_tip_00", "Tip", "", "", "", "", "" });
+		make("language").AddComponent<language>();
 		Text found = make("found", null, true).AddComponent<Text>();
-		found.text = "str_play";
+		found.text = "str_legal";
 		found.gameObject.AddComponent<localized_text>();
 		Text missing = make("missing", null, true).AddComponent<Text>();
 		missing.text = "str_none";
 		missing.gameObject.AddComponent<localized_text>();
 		Host.start();
 		frames(1);
-		Assert.Equal("Play", found.text);
+		Assert.Equal("All rights reserved.", found.text);
 		Assert.Equal("str_none", missing.text);
 		Assert.Equal("----", data.get_string("str_none"));
-		Assert.Equal(1, data.num_tips);
+		Assert.Equal(10, data.num_tips);
 	}
 
 	[Fact]
