@@ -325,7 +325,7 @@ public partial class runner : MonoBehaviour{
         plr_run.setup_tutorial_step();
         // tut is 1-based, while the tutorials array is 0-based.
         tutorials[tut - 1].gameObject.SetActive(true);
-        if (tutorial_step > 0) {
+        if (tutorial_step >= 0) {
             tut_popup.transform.FindChild("Panel").transform.FindChild("txt").gameObject.GetComponent<Text>().text = _gamedata.get_string(tutorial_strings[(int)tutorial_step]);
         }
         tut_finger = tutorials[tut - 1].transform.FindChild("tut_finger");
