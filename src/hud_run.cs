@@ -459,6 +459,11 @@ public class hud_run : MonoBehaviour
 						button_owl.gameObject.GetComponent<Image>().color = new Color(1,1,1,1);
 					}
 				}
+			} else {
+				panel_owl_icn.sprite = owl_icns[1];
+				panel_owl_icn.color = new Color(1,1,1,1);			
+				panel_owl_btn.working = false;
+			}
 
 				//Boss bar
 				if(_game.boss != null) {
@@ -479,11 +484,6 @@ public class hud_run : MonoBehaviour
 				} else {
 					panel_boss.gameObject.SetActive(false);
 				}
-			} else {
-				panel_owl_icn.sprite = owl_icns[1];
-				panel_owl_icn.color = new Color(1,1,1,1);			
-				panel_owl_btn.working = false;
-			}
 			if(!_game.get_player_run().get_over_moving_platform()) {
 			if(_gamedata.wear_shield || _gamedata.spawn_area.area_type != 0 || _game.get_shield_on() > 0) {
 				if(!_game.is_flying()	&& (_game.get_state() == GameState.Play || _game.get_state() == GameState.Tutorial) && ((_game.get_player_run().get_actions_mask() & (1 << 6)) != 0)) {
