@@ -570,6 +570,7 @@ public class death : MonoBehaviour
     {
         switch (ctx)
         {
+            case 2: _game.video_completed(ctx); break;
             case 4:
                 break;
             case 3:

@@ -157,7 +157,7 @@ public class shop : MonoBehaviour {
 		generate_character();
 		set_indices();
 
-		_game.set_prev_state(_gamedata.shop_enter);
+		_game.set_prev_state(_gamedata.shop_enter); _gamedata.shop_enter = GameState.FrontEnd;
 	}
 
 	public void close()
