@@ -32,7 +32,7 @@ public partial class runner : MonoBehaviour
 		// Full refill when the gap is an hour or more in either direction, or more than lvs_time+1
 		// minutes; the seconds part of left is ignored here. Example: lvs_time 20, saved 10:00,
 		// now 10:45 gives left of -25 min, which is past 21, so lives go straight to lives_max.
-		if (Mathf.Abs(left.Hours) >= 1 || Mathf.Abs(left.Minutes) >= (_gamedata.lvs_time + 1))
+		if (Math.Abs(left.TotalHours) >= 1 || Mathf.Abs(left.Minutes) >= (_gamedata.lvs_time + 1))
 		{
 			_gamedata.plr_data.lives = (ObscuredInt)_gamedata.lives_max;
 			_gamedata.plr_data.save();
