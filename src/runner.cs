@@ -686,8 +686,9 @@ public partial class runner : MonoBehaviour {
 		button_click(new int[]{fn, data});
 	}
 
+	/// <summary>The pause button: as Escape, it pauses only a run whose player is alive.</summary>
 	public void pause_game(){
-		pause_enter();
+		if(state == GameState.Play && !plr_run.get_dead()) pause_enter();
 	}
 
 	/// <summary>
