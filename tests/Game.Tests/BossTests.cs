@@ -11,13 +11,7 @@ public class BossTests : TrackScene
 
 	public BossTests()
 	{
-		area_descriptor next = prefab("area_1").AddComponent<area_descriptor>();
-		next.transform.SetParent(run.prefab_areas, false);
-		next.blocks = area.blocks;
-		next.env_blocks = area.env_blocks;
-		next.patterns = area.patterns;
-		next.game_speed_max = area.game_speed_max;
-		next.game_speed_transition_time = area.game_speed_transition_time;
+		add_next_area();
 		area.boss_area = true;
 		napsmap map = area.patterns.runner_map.GetComponent<napsmap>();
 		map.map_file = "boss";

@@ -18,17 +18,6 @@ public class CardsTests : RunnerScene
 		gd = game_data.Instance();
 	}
 
-	static void drag(float dx)
-	{
-		Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
-		Input.mouse_buttons[0] = true;
-		frames(1);
-		Input.mousePosition += new Vector3(dx * Screen.width, 0, 0);
-		frames(1);
-		Input.mouse_buttons[0] = false;
-		frames(5);
-	}
-
 	[Fact]
 	public void the_cards_screen_shows_a_card_not_won_on_its_stand_and_a_won_card_with_its_model()
 	{

@@ -6,13 +6,7 @@ public class ObstacleTests : TrackScene
 	public ObstacleTests()
 	{
 		// The area after this one, on the same track.
-		area_descriptor next = prefab("area_1").AddComponent<area_descriptor>();
-		next.transform.SetParent(run.prefab_areas, false);
-		next.blocks = area.blocks;
-		next.env_blocks = area.env_blocks;
-		next.patterns = area.patterns;
-		next.game_speed_max = area.game_speed_max;
-		next.game_speed_transition_time = area.game_speed_transition_time;
+		add_next_area();
 	}
 
 	Transform find(string name) { return System.Array.Find(run.get_blocks(), b => b != null && b.name == name + "(Clone)"); }

@@ -9,6 +9,19 @@ public abstract class TrackScene : RunnerScene
 {
 	protected game_data gd;
 
+	/// <summary>The area after this one, on the same track.</summary>
+	protected area_descriptor add_next_area()
+	{
+		area_descriptor next = prefab("area_1").AddComponent<area_descriptor>();
+		next.transform.SetParent(run.prefab_areas, false);
+		next.blocks = area.blocks;
+		next.env_blocks = area.env_blocks;
+		next.patterns = area.patterns;
+		next.game_speed_max = area.game_speed_max;
+		next.game_speed_transition_time = area.game_speed_transition_time;
+		return next;
+	}
+
 	protected TrackScene()
 	{
 		gd = game_data.Instance();

@@ -141,6 +141,18 @@ public abstract class RunnerScene : Scene
 
 	protected GameObject prefab(string name) { return make(name, prefabs); }
 
+	/// <summary>A finger drags sideways by dx of the screen's width.</summary>
+	protected static void drag(float dx)
+	{
+		Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+		Input.mouse_buttons[0] = true;
+		frames(1);
+		Input.mousePosition += new Vector3(dx * Screen.width, 0, 0);
+		frames(1);
+		Input.mouse_buttons[0] = false;
+		frames(5);
+	}
+
 	Component part(GameObject g, Type type)
 	{
 		Component c = g.AddComponent(type);

@@ -50,18 +50,6 @@ public class ShopTests : RunnerScene
 		Assert.Equal(GameState.Store, run.get_state());
 	}
 
-	/// <summary>A finger drags the row of items sideways by dx of the screen's width.</summary>
-	static void drag(float dx)
-	{
-		Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
-		Input.mouse_buttons[0] = true;
-		frames(1);
-		Input.mousePosition += new Vector3(dx * Screen.width, 0, 0);
-		frames(1);
-		Input.mouse_buttons[0] = false;
-		frames(5);
-	}
-
 	[Fact]
 	public void an_item_is_bought_with_coins_and_an_owned_one_equipped()
 	{
