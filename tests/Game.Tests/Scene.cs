@@ -12,6 +12,7 @@ public abstract class Scene : IDisposable
 	protected Scene()
 	{
 		Host.reset();
+		UnityEngine.Random.InitState(7);
 		Debug.enabled = false;
 		PlayerPrefs.file = Path.Combine(Path.GetTempPath(), "game_tests_" + Environment.ProcessId, "prefs.txt");
 		if (File.Exists(PlayerPrefs.file)) File.Delete(PlayerPrefs.file);
