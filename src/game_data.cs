@@ -133,6 +133,7 @@ public class game_data {
 		notifies = ObscuredPrefs.GetInt("notifies", 1);
 		cheats = ObscuredPrefs.GetInt("cheats", 0);
 		rated = ObscuredPrefs.GetInt("rated", 0);
+		use_playservice = PlayerPrefs.GetInt("plrsvc", 0) != 0;
 		tutorial_done = PlayerPrefs.GetInt("tutorial_done", 0) != 0;
 		continue_cost = ObscuredPrefs.GetInt("ccost", 1);
 		for (int i = 0; i < counters.Length; i++) {counters[i] = ObscuredPrefs.GetFloat("cnt_" + i, 0);}
@@ -468,12 +469,14 @@ public class game_data {
 
 	/// <summary>
 	/// Puts the score at its place in table (best first), moving the lower ones down and dropping
-	/// the last; false when it is not above any entry.
+	/// the last; the player's score takes the place of the player's one entry, only when it beats
+	/// it. False when it is not placed.
 	/// </summary>
 	public bool insert_score(string name, int score, int face, bool player, hiscore_item[] table) {
-		for (int i = 0; i < table.Length; i++) {
+		int last = player && get_player_score_pos(table) >= 0 ? get_player_score_pos(table) : table.Length - 1;
+		for (int i = 0; i <= last; i++) {
 			if (score > table[i].score) {
-				for (int j = table.Length - 1; j > i; j--) {table[j] = table[j - 1];}
+				for (int j = last; j > i; j--) {table[j] = table[j - 1];}
 				table[i] = new hiscore_item();
 				table[i].set(name, score, face, player);
 				return true;

@@ -1,6 +1,5 @@
 using System.IO;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class SaveTests : RunnerScene
@@ -19,6 +18,9 @@ public class SaveTests : RunnerScene
 		GameObject.Find("DAILY").GetComponent<daily>().button_click(new[] { 1 });
 		gd.temp_score = 1234;
 		run.close_death(false);
+		SA_Singleton<GooglePlayConnection>.instance.account = new GooglePlayerTemplate("p1", "me", "", "", "", "");
+		game.GetComponent<ad_play>().connect();
+		frames(1);
 		int coins = gd.plr_data.coins;
 
 		// The game is closed and started again: a new scene, a new game_data reading the saved prefs.
@@ -27,6 +29,8 @@ public class SaveTests : RunnerScene
 		File.WriteAllText(PlayerPrefs.file, saved);
 		new_start();
 		gd = game_data.Instance();
+		Assert.True(gd.use_playservice);
+		SA_Singleton<GooglePlayConnection>.instance.account = new GooglePlayerTemplate("p1", "me", "", "", "", "");
 		Host.start();
 		frames(5);
 		Assert.Equal(coins, (int)gd.plr_data.coins);
@@ -34,12 +38,14 @@ public class SaveTests : RunnerScene
 		GameObject.Find("game").SendMessage("button_click", new[] { (int)GameState.Daily, 0 });
 		frames(20);
 		Assert.False(GameObject.Find("DAILY").transform.FindChild("canvas_days").FindChild("time_left").FindChild("btn_deploy").gameObject.activeSelf);
+		Assert.Equal("Me", gd.get_hiscores(0)[0].name);
+		Assert.Equal(1234, gd.get_hiscores(0)[0].score);
+
+		// Signed in before: the Scores screen connects again by itself.
 		Input.keys_down.Add(KeyCode.Escape);
 		frames(20);
 		GameObject.Find("game").SendMessage("button_click", new[] { (int)GameState.Scores, 0 });
 		frames(20);
-		Transform row = GameObject.Find("SCORES").transform.FindChild("score_table").FindChild("score_prefab(Clone)");
-		Assert.Equal("Me", row.FindChild("name").FindChild("txt").GetComponent<Text>().text);
-		Assert.Equal("1234", row.FindChild("score").FindChild("txt").GetComponent<Text>().text);
+		Assert.True(gd.playservice_connected);
 	}
 }

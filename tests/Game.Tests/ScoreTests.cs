@@ -48,6 +48,22 @@ public class ScoreTests : RunnerScene
 	}
 
 	[Fact]
+	public void offline_only_a_score_above_the_players_best_is_a_record_and_the_player_keeps_one_row()
+	{
+		end_run(700);
+		Assert.Equal(GameState.Record, run.get_state());
+		gd.temp_score = 1500;
+		run.close_death(false);
+		Assert.Equal(GameState.Record, run.get_state());
+		gd.temp_score = 300;
+		run.close_death(false);
+		Assert.Equal(GameState.Results, run.get_state());
+		Assert.Equal(1500, (int)gd.plr_data.hi_score);
+		Assert.Single(gd.get_hiscores(0), h => h.player);
+		Assert.Equal(1500, gd.get_hiscores(0)[0].score);
+	}
+
+	[Fact]
 	public void signed_in_the_score_goes_to_the_leaderboard_that_the_table_shows()
 	{
 		SA_Singleton<GooglePlayConnection>.instance.account = new GooglePlayerTemplate("p1", "me", "", "", "", "");
