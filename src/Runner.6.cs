@@ -411,6 +411,11 @@ public partial class runner : MonoBehaviour
 				_gamedata.temp_coins = 0;
 			}
 		}
+		else
+		{
+			// A continue starts with no coins: the death banked those taken before it.
+			_gamedata.temp_coins = 0;
+		}
 
 		if (!revive)
 		{
@@ -581,7 +586,7 @@ public partial class runner : MonoBehaviour
 			//no restarting at boss levels
 			_gamedata.checkpoint_over = true;
 		}
-		// The run's coins go to the saved total here; temp_coins itself is left to spawn to reset.
+		// The run's coins go to the saved total here, once: spawn clears temp_coins for the next run or the continue.
 		_gamedata.plr_data.coins += _gamedata.temp_coins;
 		_gamedata.plr_data.save();
 		_gamedata.save();

@@ -612,11 +612,11 @@ public partial class runner : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A coin taken in the run counts coins_multiplier times; coins taken close together play a
-	/// rising pitch.
+	/// A coin taken in the run counts coins_multiplier times while double coins run, twice more
+	/// with 2x coins bought; coins taken close together play a rising pitch.
 	/// </summary>
 	public void collect_coin(){
-		_gamedata.temp_coins += coins_multiplier;
+		_gamedata.temp_coins += (multicoins_bonus_time > 0 ? coins_multiplier : 1) * (_gamedata.plr_data.x2coins ? 2 : 1);
 		if(_gamedata.sounds != 0){
 			coin_audio_source.pitch = 1.0f + coin_pitch;
 			coin_audio_source.PlayOneShot(sound_coin);

@@ -4,7 +4,7 @@ using Xunit;
 public class BonusTests : TrackScene
 {
 	[Fact]
-	public void bonuses_spawn_from_the_map_and_a_broken_jar_and_double_coins_count_the_next_coins_twice()
+	public void bonuses_spawn_from_the_map_and_a_broken_jar_and_double_coins_count_the_next_coins_twice_while_they_last()
 	{
 		start_run(0, 1);
 		Transform plr = run.get_player();
@@ -26,6 +26,16 @@ public class BonusTests : TrackScene
 		b.bonus = BonusType.DoubleCoins;
 		frames(40);
 		Assert.Equal(coins + 10, gd.temp_coins);
+
+		// After its 10 s a coin counts once again, and twice with the store's 2x coins bought.
+		frames(100);
+		Assert.Equal(GameState.Play, run.get_state());
+		coins = gd.temp_coins;
+		run.collect_coin();
+		Assert.Equal(coins + 1, gd.temp_coins);
+		gd.plr_data.x2coins = true;
+		run.collect_coin();
+		Assert.Equal(coins + 3, gd.temp_coins);
 	}
 
 	[Fact]

@@ -104,7 +104,7 @@ public class DeathTests : TrackScene
 	}
 
 	[Fact]
-	public void on_the_death_screen_a_video_doubles_the_run_coins_and_with_no_life_left_another_gives_lives_to_continue_with()
+	public void on_the_death_screen_a_video_doubles_the_run_coins_and_with_no_life_left_another_gives_lives_to_continue_with_and_the_next_death_banks_only_the_new_coins()
 	{
 		die_to_map();
 		open(GameState.Death);
@@ -125,10 +125,16 @@ public class DeathTests : TrackScene
 		Assert.Equal(GameState.Record, run.get_state());
 		// The run goes on where it ended, under a continue shield.
 		frames(20);
+		coins = gd.plr_data.coins;
 		open(GameState.Play);
 		frames(wait);
 		Assert.Equal(GameState.Play, run.get_state());
 		Assert.True(run.get_continue_shield_on() > 0);
+		// Its death banks only the coins taken since the continue: a row of 7.
+		while (run.get_continue_shield_on() > 0) frames(1);
+		crash();
+		Assert.Equal(GameState.Die, run.get_state());
+		Assert.Equal(coins + 7, (int)gd.plr_data.coins);
 	}
 
 	[Fact]
