@@ -323,9 +323,10 @@ public class game_data {
 
 	/// <summary>
 	/// A bonus for the track: any run bonus; one released by an object (not external: the map's
-	/// markers are) is never a crystal.
+	/// markers are) is never a crystal. In a Collect quest a marker's bonus is the quest collectible.
 	/// </summary>
 	public bonus_data choose_game_bonus(bool external) {
+		if (external && quest != null && quest.type == QuestType.Collect) {return make_bonus(BonusType.QuestCollectible, 1);}
 		int first = external ? 0 : 1;
 		return make_bonus(game_bonuses[UnityEngine.Random.Range(first, game_bonuses.Length)], 1);
 	}

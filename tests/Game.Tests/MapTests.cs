@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class MapTests : RunnerScene
+public class MapTests : TrackScene
 {
 	map map_screen;
 	quest_descriptor quest = new quest_descriptor { type = QuestType.Run, action_count = 100, prize_type = QuestPrizeType.Coins, prize_count = 50 };
@@ -70,6 +70,30 @@ public class MapTests : RunnerScene
 		Assert.Equal(2, (int)gd.plr_data.current_score_multiplier);
 		Assert.Equal(0, (int)gd.plr_data.quest_mission);
 		Assert.Equal(300, quest.get_target());
+	}
+
+	[Fact]
+	public void a_collect_quest_run_picks_up_the_quest_collectibles_of_the_map_markers_and_ends_done_with_its_prize()
+	{
+		quest.type = QuestType.Collect;
+		quest.action_count = 3;
+		area.patterns.side_quests_map = area.patterns.runner_map;
+		Host.start();
+		frames(5);
+		open_map();
+		canvas_button qb = map_screen.transform.FindChild("canvas_quests").FindChild("quest_button(Clone)").GetComponent<canvas_button>();
+		map_screen.button_click(new[] { qb.function_id, qb.data });
+		frames(1);
+		map_screen.button_click(new[] { 1000, 0 });
+		int coins = gd.plr_data.coins;
+		// The markers' bonuses wait on the left lane.
+		while (run.get_state() != GameState.Play) frames(1);
+		Input.keys_down.Add(KeyCode.LeftArrow);
+		for (int i = 0; i < 600 && run.get_state() != GameState.Map; i++) frames(1);
+		Assert.Equal(3, gd.quest_count);
+		Assert.Equal(GameState.Map, run.get_state());
+		Assert.Equal("DONE !", map_screen.transform.FindChild("canvas").FindChild("quest_panel").FindChild("panel").FindChild("results").FindChild("txt").GetComponent<Text>().text);
+		Assert.Equal(coins + 50, (int)gd.plr_data.coins);
 	}
 
 	[Fact]

@@ -58,7 +58,7 @@ public abstract class TrackScene : RunnerScene
 		run.prefab_coin.gameObject.AddComponent<run_object>().type = 100;
 		bonus_list bl = run.bonus_prefabs;
 		foreach (Transform b in new[] { bl.bonus_money_bag, bl.bonus_ammos, bl.bonus_shields, bl.bonus_owls, bl.bonus_armour,
-			bl.bonus_wings, bl.bonus_carpet, bl.bonus_double_coins, bl.bonus_double_score, bl.bonus_magnet, bl.bonus_chest, bl.bonus_potion })
+			bl.bonus_wings, bl.bonus_carpet, bl.bonus_double_coins, bl.bonus_double_score, bl.bonus_magnet, bl.bonus_chest, bl.bonus_potion, bl.quest_collectible })
 			b.gameObject.AddComponent<arthur_bonus>();
 		make("quad", bl.bonus_container);
 		make("txt", bl.bonus_container).AddComponent<UnityEngine.UI.Text>();
