@@ -233,6 +233,10 @@ public class death : MonoBehaviour
             buy_button.gameObject.SetActive(false);
             panel_coins = canvas.transform.FindChild("panel_coins");
             panel_coins_collected = canvas.transform.FindChild("panel_coins_collected");
+            _shop_mini = canvas.transform.FindChild("shop_mini");
+            _shop_mini_buttons = _shop_mini.transform.FindChild("buttons");
+            _shop_mini_icon = _shop_mini.transform.FindChild("icon").gameObject.GetComponent<Image>();
+            _shop_mini_title = _shop_mini.transform.FindChild("title").gameObject.GetComponent<Text>();
             parms = prefab_parameters.gameObject.GetComponent<parameters_run>();
             shop_items = parms.gameObject.GetComponent<arthur_shop_items>();
             // Category 1 matches the highlighted first button (btn_boots). button_buy_charge maps
@@ -284,9 +288,42 @@ public class death : MonoBehaviour
 
     }
 
+    /// <summary>
+    /// Fills the mini shop for current_items (1 to 4: wings, shields, weapons, owls) as the shop
+    /// fills it for a page, highlights its button and shows how many of the item the player holds.
+    /// </summary>
     void set_items()
     {
-        
+        item_recharge ir = null;
+        _shop_mini.gameObject.SetActive(true);
+        _shop_mini_icon.sprite = icons[ARTHUR_PAGES.ICON_ITEMS_SET_AT + current_items];
+        switch (current_items)
+        {
+            case 1: ir = shop_items.shop_wings_recharge; _shop_mini_title.text = _gamedata.plr_data.wings.ToString(); break;
+            case 2: ir = shop_items.shop_shields_recharge; _shop_mini_title.text = _gamedata.plr_data.shields.ToString(); break;
+            case 3: ir = shop_items.shop_weapons_recharge; _shop_mini_title.text = _gamedata.plr_data.ammos.ToString(); break;
+            case 4: ir = shop_items.shop_owls_recharge; _shop_mini_title.text = _gamedata.plr_data.owls.ToString(); break;
+        }
+
+        for (int i = 0; i < 4; ++i)
+        {
+            _buttons[i].transform.FindChild("hi").gameObject.SetActive(i == current_items - 1);
+        }
+
+        // Button names are 1-based, so charge 0 fills "buy_short_1" and "coins_price_1".
+        for (int i = 0; i < ir.charges.Length; i++)
+        {
+            Transform coins_price = _shop_mini_buttons.transform.FindChild("coins_price_" + (i + 1).ToString());
+            Transform buy_btn = _shop_mini_buttons.transform.FindChild("buy_short_" + (i + 1).ToString());
+            if (coins_price != null)
+            {
+                coins_price.gameObject.GetComponent<Text>().text = ir.charges[i].cost.ToString();
+            }
+            if (buy_btn != null)
+            {
+                buy_btn.transform.FindChild("txt").gameObject.GetComponent<Text>().text = "+" + ir.charges[i].units.ToString();
+            }
+        }
     }
 
     public void button_buy_charge(int _id)

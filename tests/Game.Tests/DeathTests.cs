@@ -138,6 +138,35 @@ public class DeathTests : TrackScene
 	}
 
 	[Fact]
+	public void the_mini_shop_shows_a_category_and_sells_its_charges_with_coins_or_opens_the_store()
+	{
+		run.prefab_parameters.GetComponent<arthur_shop_items>().shop_shields_recharge = new item_recharge { charges = new[] { new item_recharge_single { cost = 100, units = 3 } } };
+		die_to_map();
+		open(GameState.Death);
+		gd.plr_data.coins = 107;
+		gd.plr_data.shields = 2;
+		screen.button_click(new[] { 2, 0 });
+		Transform canvas = screen.transform.FindChild("Canvas"), mini = canvas.FindChild("shop_mini");
+		Assert.Equal("100", mini.FindChild("buttons").FindChild("coins_price_1").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal("+3", mini.FindChild("buttons").FindChild("buy_short_1").FindChild("txt").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal("2", mini.FindChild("title").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.True(canvas.FindChild("buttons").FindChild("btn_shields").FindChild("hi").gameObject.activeSelf);
+		Assert.False(canvas.FindChild("buttons").FindChild("btn_boots").FindChild("hi").gameObject.activeSelf);
+
+		// The mini shop's buy buttons reach the death screen, as set in the scene.
+		short_shop_item item = mini.GetComponent<short_shop_item>();
+		item.receiver = screen.transform;
+		item.button_click(new[] { 200, 0 });
+		Assert.Equal(7, (int)gd.plr_data.coins);
+		Assert.Equal(5, (int)gd.plr_data.shields);
+		Assert.Equal("5", mini.FindChild("title").GetComponent<UnityEngine.UI.Text>().text);
+		item.button_click(new[] { 200, 0 });
+		frames(20);
+		Assert.Equal(7, (int)gd.plr_data.coins);
+		Assert.Equal(GameState.Store, run.get_state());
+	}
+
+	[Fact]
 	public void back_from_the_shop_opened_on_the_menu_goes_to_the_menu_after_a_visit_from_the_death_screen()
 	{
 		die_to_map();
