@@ -200,10 +200,10 @@ public class collectibles : MonoBehaviour {
 				arthur_character character_script = objects[i].gameObject.GetComponent<arthur_character>();
 				arthur_card card_script = objects[i].gameObject.GetComponent<arthur_card>();
 			
-				// The counter panel is parented to this object rather than to the items row, so
-				// clear_items never destroys it.
+				// The counter panel is parented to the items row, so clear_items destroys it with
+				// the items.
 				Transform panel = Instantiate(counter_prefab,new Vector3(0,0,0),Quaternion.identity) as Transform;
-				panel.transform.SetParent(transform);
+				panel.transform.SetParent(_items.transform);
 				
 				if(bonus_script!=null){
 					bonus_script.enabled = false;
