@@ -474,7 +474,8 @@ public class game_data {
 	/// it. False when it is not placed.
 	/// </summary>
 	public bool insert_score(string name, int score, int face, bool player, hiscore_item[] table) {
-		int last = player && get_player_score_pos(table) >= 0 ? get_player_score_pos(table) : table.Length - 1;
+		int last = get_player_score_pos(table);
+		if (!player || last < 0) {last = table.Length - 1;}
 		for (int i = 0; i <= last; i++) {
 			if (score > table[i].score) {
 				for (int j = last; j > i; j--) {table[j] = table[j - 1];}

@@ -21,7 +21,6 @@ public class MapTests : TrackScene
 		GameObject q = prefab("quest");
 		q.AddComponent<sidequest>().quest = quest;
 		map_screen.quests = new[] { q.transform };
-		game_data gd = game_data.Instance();
 		gd.tutorial_done = true;
 		gd.plr_data.first_checkpoint = true;
 	}
@@ -41,17 +40,22 @@ public class MapTests : TrackScene
 		Assert.Equal(GameState.Map, run.get_state());
 	}
 
-	[Fact]
-	public void a_quest_is_opened_played_and_its_prize_raises_the_score_multiplier()
+	/// <summary>The map's quest button opens its panel on the next frame.</summary>
+	void open_quest()
 	{
-		game_data gd = game_data.Instance();
-		gd.plr_data.quest_mission = 2;
-		Host.start();
-		frames(5);
 		open_map();
 		canvas_button qb = map_screen.transform.FindChild("canvas_quests").FindChild("quest_button(Clone)").GetComponent<canvas_button>();
 		map_screen.button_click(new[] { qb.function_id, qb.data });
 		frames(1);
+	}
+
+	[Fact]
+	public void a_quest_is_opened_played_and_its_prize_raises_the_score_multiplier()
+	{
+		gd.plr_data.quest_mission = 2;
+		Host.start();
+		frames(5);
+		open_quest();
 		Transform panel = map_screen.transform.FindChild("canvas").FindChild("quest_panel");
 		Assert.True(panel.gameObject.activeSelf);
 		Assert.Equal("Run 100mt", panel.FindChild("panel").FindChild("description").FindChild("action").GetComponent<Text>().text);
@@ -80,10 +84,7 @@ public class MapTests : TrackScene
 		area.patterns.side_quests_map = area.patterns.runner_map;
 		Host.start();
 		frames(5);
-		open_map();
-		canvas_button qb = map_screen.transform.FindChild("canvas_quests").FindChild("quest_button(Clone)").GetComponent<canvas_button>();
-		map_screen.button_click(new[] { qb.function_id, qb.data });
-		frames(1);
+		open_quest();
 		map_screen.button_click(new[] { 1000, 0 });
 		int coins = gd.plr_data.coins;
 		// The markers' bonuses wait on the left lane.
@@ -106,7 +107,6 @@ public class MapTests : TrackScene
 		m1.gameObject.AddComponent<areainfo>().area_prefab = a1.transform;
 		make("start", m1);
 		make("end", m1);
-		game_data gd = game_data.Instance();
 		gd.plr_data.current_area = 1;
 		gd.plr_data.complete_area(0);
 		gd.plr_data.coins = 1500;
