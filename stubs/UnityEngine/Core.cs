@@ -27,15 +27,18 @@ namespace UnityEngine
 		public override int GetHashCode() { return GetInstanceID(); }
 		public override string ToString() { return name; }
 
+		// Destroy marks the object; the host destroys what was marked at the end of the frame (Host.frame).
+		internal static List<Object> marked = new List<Object>();
 		public static void Destroy(Object o) { Destroy(o, 0); }
-		public static void Destroy(Object o, float t)
+		public static void Destroy(Object o, float t) { if (alive(o) && !marked.Contains(o)) marked.Add(o); }
+		public static void DestroyImmediate(Object o)
 		{
 			if (!alive(o)) return;
 			if (o is GameObject) ((GameObject)o).destroy_tree();
 			else if (o is Component) { Component c = (Component)o; c.destroyed = true; if (c.gameObject != null) c.gameObject.components.Remove(c); }
 			else o.destroyed = true;
 		}
-		public static void DestroyImmediate(Object o) { Destroy(o); }
+		internal static void destroy_marked() { Object[] m = marked.ToArray(); marked.Clear(); foreach (Object o in m) DestroyImmediate(o); }
 		public static void DontDestroyOnLoad(Object o) { }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
@@ -190,7 +193,7 @@ namespace UnityEngine
 		public bool CompareTag(string t) { return tag == t; }
 
 		// Every scene object is found here: the host's objects and what Instantiate made.
-		public static void clear_scene() { foreach (GameObject g in roots.ToArray()) Destroy(g); roots.Clear(); }
+		public static void clear_scene() { marked.Clear(); foreach (GameObject g in roots.ToArray()) DestroyImmediate(g); roots.Clear(); }
 		internal static IEnumerable<GameObject> all_active()
 		{
 			foreach (GameObject r in roots.ToArray())
@@ -456,6 +459,7 @@ namespace UnityEngine
 			// One made or shown during Update starts before its first LateUpdate.
 			start();
 			foreach (MonoBehaviour m in behaviours()) if (!m.destroyed && m.gameObject.activeInHierarchy) m.call("LateUpdate");
+			Object.destroy_marked();
 			Input.end_frame();
 		}
 		// A host that builds its scene as the scripts look it up (the tests) answers these: an

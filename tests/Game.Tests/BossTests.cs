@@ -69,6 +69,7 @@ public class BossTests : TrackScene
 		throw_at(b);
 		Assert.True(b == null);
 		Assert.False(run.get_boss_alive());
+		frames(1);
 		Assert.False(bar.gameObject.activeSelf);
 
 		while (find("exit") == null || find("exit").position.z - plr.position.z > 2) frames(1);

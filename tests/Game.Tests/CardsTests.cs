@@ -37,27 +37,33 @@ public class CardsTests : RunnerScene
 		Assert.Equal(GameState.FrontEnd, run.get_state());
 	}
 
-	/// <summary>The collectibles screen's counters, wherever they sit on it.</summary>
-	static Transform[] counters()
+	/// <summary>The texts of the collectibles screen's counters, wherever they sit on it.</summary>
+	static string[] counters()
 	{
-		return System.Array.FindAll(GameObject.Find("COLLECTIBLES").GetComponentsInChildren<Transform>(), t => t.name == "counter_prefab(Clone)");
+		return System.Array.ConvertAll(System.Array.FindAll(GameObject.Find("COLLECTIBLES").GetComponentsInChildren<Transform>(), t => t.name == "counter_prefab(Clone)"),
+			t => t.FindChild("panel").FindChild("txt").GetComponent<UnityEngine.UI.Text>().text);
 	}
+
+	string[] held() { return new[] { gd.plr_data.collectibles[0].ToString(), gd.plr_data.collectibles[1].ToString(), gd.plr_data.collectibles[2].ToString() }; }
 
 	[Fact]
 	public void the_collectibles_screen_counts_the_collectibles_won_with_one_counter_an_item_on_each_visit()
 	{
-		for (int i = 0; i < 2; i++) gd.assign_bonus(gd.choose_bonus(true, 1, true), 1);
+		// Three kinds of collectible.
+		Transform[] kinds = run.bonus_prefabs.collectibles;
+		run.bonus_prefabs.collectibles = new[] { kinds[0], prefab("collectible_b").AddComponent<arthur_bonus>().transform, prefab("collectible_c").AddComponent<arthur_bonus>().transform };
+		for (int i = 0; i < 4; i++) gd.assign_bonus(gd.choose_bonus(true, 1, true), 1);
 		game.SendMessage("button_click", new[] { (int)GameState.Collectibles, 0 });
 		frames(20);
 		Assert.Equal(GameState.Collectibles, run.get_state());
-		Assert.Equal("2", Assert.Single(counters()).FindChild("panel").FindChild("txt").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal(held(), counters());
 
-		// One more, and a second visit: one counter an item, with the count now held.
+		// Two more, and a second visit: one counter an item, with the count now held.
 		Input.keys_down.Add(KeyCode.Escape);
 		frames(20);
-		gd.assign_bonus(gd.choose_bonus(true, 1, true), 1);
+		for (int i = 0; i < 2; i++) gd.assign_bonus(gd.choose_bonus(true, 1, true), 1);
 		game.SendMessage("button_click", new[] { (int)GameState.Collectibles, 0 });
 		frames(20);
-		Assert.Equal("3", Assert.Single(counters()).FindChild("panel").FindChild("txt").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal(held(), counters());
 	}
 }

@@ -37,6 +37,12 @@ public class ShopTests : RunnerScene
 		Assert.Equal(GameState.Shop, run.get_state());
 		s.button_click(new[] { ARTHUR_PAGES.shields, 0 });
 		frames(2);
+		// The page's items only, each with its shadow and gray mark, beside the selection.
+		Transform items_row = s.transform.FindChild("items");
+		var row = new System.Collections.Generic.List<string>();
+		for (int i = 0; i < items_row.childCount; i++) row.Add(items_row.GetChild(i).name);
+		Assert.Equal(new[] { "selected", "shield(Clone)", "item_shadow_prefab(Clone)", "item_current_gray_prefab(Clone)",
+			"shield_b(Clone)", "item_shadow_prefab(Clone)", "item_current_gray_prefab(Clone)" }, row);
 		short_shop_item mini = GameObject.Find("SHOP/canvas/shop_mini").GetComponent<short_shop_item>();
 		int shields = gd.plr_data.shields;
 
