@@ -37,9 +37,9 @@ public class hud_score : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 	{
 		float _score = _gamedata.temp_score;
-		// Max speed is target/1.2 per second, so a target of 0 or less gives no movement; the snap
-		// below then covers it.
-		score = Mathf.SmoothDamp(score , _score , ref cn_dmp , 0.125f ,(_score/1.2f));
+		// Max speed per second is the larger of the shown and the target score over 1.2, so the
+		// count also runs down to a target of 0.
+		score = Mathf.SmoothDamp(score , _score , ref cn_dmp , 0.125f ,(Mathf.Max(score, _score)/1.2f));
 		// Within 2 points, snap and zero the velocity so the count stops exactly on target instead
 		// of creeping toward it.
 		if (Mathf.Abs(score-_score)<=2.0f){
@@ -90,7 +90,7 @@ public class hud_shields : MonoBehaviour {
 	void Update () 	{
 		// Cast to int so fractional shields never show as a moving count.
 		float _shields = (int)_gamedata.plr_data.shields;
-		shields = Mathf.SmoothDamp(shields , _shields , ref cn_dmp , 0.125f ,(_shields/1.2f));
+		shields = Mathf.SmoothDamp(shields , _shields , ref cn_dmp , 0.125f ,(Mathf.Max(shields, _shields)/1.2f));
 
 		if (Mathf.Abs(shields-_shields)<=2.0f){
 			shields = _shields;
@@ -139,7 +139,7 @@ public class hud_wings : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 	{
 		float _wings = (int)_gamedata.plr_data.wings;
-		wings = Mathf.SmoothDamp(wings , _wings , ref cn_dmp , 0.125f , (_wings/1.2f));
+		wings = Mathf.SmoothDamp(wings , _wings , ref cn_dmp , 0.125f , (Mathf.Max(wings, _wings)/1.2f));
 
 		if (Mathf.Abs(wings-_wings)<=2.0f){
 			wings = _wings;
@@ -180,7 +180,7 @@ public abstract class hud_counter : MonoBehaviour {
 
 	void Update () 	{
 		float _value = (int)value();
-		shown = Mathf.SmoothDamp(shown , _value , ref cn_dmp , 0.125f , (_value/1.2f));
+		shown = Mathf.SmoothDamp(shown , _value , ref cn_dmp , 0.125f , (Mathf.Max(shown, _value)/1.2f));
 
 		if (Mathf.Abs(shown-_value)<=2.0f){
 			shown = _value;

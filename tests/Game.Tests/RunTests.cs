@@ -143,4 +143,18 @@ public class RunTests : TrackScene
 		Assert.Equal(((int)gd.temp_score).ToString(), hud.FindChild("panel_m").FindChild("txt").GetComponent<UnityEngine.UI.Text>().text);
 		Assert.Equal(gd.temp_coins.ToString(), hud.FindChild("panel_c").FindChild("txt").GetComponent<UnityEngine.UI.Text>().text);
 	}
+
+	[Fact]
+	public void the_shields_wings_and_coins_counters_run_down_to_zero()
+	{
+		Host.start();
+		gd.plr_data.shields = gd.plr_data.wings = gd.plr_data.coins = 10;
+		MonoBehaviour[] counters = { make("shields").AddComponent<hud_shields>(), make("wings").AddComponent<hud_wings>(), make("coins").AddComponent<hud_coins>() };
+		foreach (MonoBehaviour c in counters) make("text", c.transform).AddComponent<UnityEngine.UI.Text>();
+		frames(20);
+		Assert.All(counters, c => Assert.Equal("10", c.transform.FindChild("text").GetComponent<UnityEngine.UI.Text>().text));
+		gd.plr_data.shields = gd.plr_data.wings = gd.plr_data.coins = 0;
+		frames(30);
+		Assert.All(counters, c => Assert.Equal("0", c.transform.FindChild("text").GetComponent<UnityEngine.UI.Text>().text));
+	}
 }
