@@ -464,26 +464,6 @@ public class hud_run : MonoBehaviour
 				panel_owl_icn.color = new Color(1,1,1,1);			
 				panel_owl_btn.working = false;
 			}
-
-				//Boss bar
-				if(_game.boss != null) {
-					run_object ro = _game.boss.gameObject.GetComponent<run_object>();
-					if(!ro.mini_boss) {
-						panel_boss.gameObject.SetActive(true);
-						// Clamped to 0..1 because life can drop below zero or exceed the start
-						// value. Scaling shrinks about the pivot, and the x shift of 150*life
-						// keeps one edge fixed: life 0.5 gives scale 0.5 at x 75.
-						float boss_life = (float)ro.life / (float)ro.get_start_life();
-						boss_life = Mathf.Clamp(boss_life, 0, 1);
-						RectTransform bossrect = boss_bar.GetComponent<RectTransform>();
-						bossrect.localScale = new Vector3(boss_life, 1, 1);
-						bossrect.anchoredPosition3D = new Vector3(150 - (150 * (1 - boss_life)), 0, 0);
-					} else {
-						panel_boss.gameObject.SetActive(false);
-					}
-				} else {
-					panel_boss.gameObject.SetActive(false);
-				}
 			if(!_game.get_player_run().get_over_moving_platform()) {
 			if(_gamedata.wear_shield || _gamedata.spawn_area.area_type != 0 || _game.get_shield_on() > 0) {
 				if(!_game.is_flying()	&& (_game.get_state() == GameState.Play || _game.get_state() == GameState.Tutorial) && ((_game.get_player_run().get_actions_mask() & (1 << 6)) != 0)) {
@@ -528,6 +508,26 @@ public class hud_run : MonoBehaviour
 			panel_owl_icn.sprite = owl_icns[1];
 			panel_owl_icn.color = new Color(1,1,1,1);			
 			panel_owl_btn.working = false;
+		}
+
+		//Boss bar
+		if(_game.boss != null) {
+			run_object ro = _game.boss.gameObject.GetComponent<run_object>();
+			if(!ro.mini_boss) {
+				panel_boss.gameObject.SetActive(true);
+				// Clamped to 0..1 because life can drop below zero or exceed the start
+				// value. Scaling shrinks about the pivot, and the x shift of 150*life
+				// keeps one edge fixed: life 0.5 gives scale 0.5 at x 75.
+				float boss_life = (float)ro.life / (float)ro.get_start_life();
+				boss_life = Mathf.Clamp(boss_life, 0, 1);
+				RectTransform bossrect = boss_bar.GetComponent<RectTransform>();
+				bossrect.localScale = new Vector3(boss_life, 1, 1);
+				bossrect.anchoredPosition3D = new Vector3(150 - (150 * (1 - boss_life)), 0, 0);
+			} else {
+				panel_boss.gameObject.SetActive(false);
+			}
+		} else {
+			panel_boss.gameObject.SetActive(false);
 		}
 
 		// Share sequence: runs on frames, not seconds, because Time.timeScale is 0 and deltaTime

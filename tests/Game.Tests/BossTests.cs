@@ -78,4 +78,25 @@ public class BossTests : TrackScene
 		Assert.Equal(1, (int)gd.plr_data.current_area);
 		Assert.Equal(GameState.StartGame, run.get_state());
 	}
+
+	[Fact]
+	public void under_a_continue_shield_the_boss_bar_still_follows_the_boss_life_and_goes_with_it()
+	{
+		start_run(0);
+		Transform b = find("boss");
+		while (run.boss == null) frames(1);
+		b.GetComponent<Animation>()["boss_active"].time = 1;
+		frames(30);
+		Transform bar = GameObject.Find("HUD").transform.FindChild("hud_canvas").FindChild("panel_boss");
+		Assert.True(bar.gameObject.activeSelf);
+		// The shield a continue gives, for ten seconds.
+		run.ground_continue_shield(run.get_player().FindChild("_man_"), 10);
+		throw_at(b);
+		Assert.Equal(0.5f, bar.FindChild("bar").localScale.x);
+		frames(5);
+		throw_at(b);
+		frames(1);
+		Assert.True(run.get_continue_shield_on() > 0);
+		Assert.False(bar.gameObject.activeSelf);
+	}
 }
