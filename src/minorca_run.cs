@@ -42,12 +42,12 @@ public class minorca_run : MonoBehaviour {
 				
 				if (!running) {
 					animator.Play("Idle");
-					ptc.enableEmission = true;
+					ptc.enableEmission = false;
 				}
 				else {
 					animator.Play("Run");
 					verse *= -1.0f;
-					ptc.enableEmission = false;
+					ptc.enableEmission = true;
 				}
 				
 				// Runs last 0.5 to 2 seconds; idle pauses are doubled to 1 to 4 seconds.

@@ -88,4 +88,21 @@ public class DecorationTests : Scene
 		Assert.False(pc || iphone || both);
 		Assert.True(droid);
 	}
+
+	[Fact]
+	public void minorca_raises_its_dust_while_it_runs_and_not_while_it_stands()
+	{
+		GameObject m = make("minorca");
+		Animator anim = m.AddComponent<Animator>();
+		ParticleSystem dust = make("ptc", m.transform).AddComponent<ParticleSystem>();
+		m.AddComponent<minorca_run>();
+		frames(1);
+		Assert.False(dust.enableEmission);
+		for (int i = 0; i < 50 && anim.playing != "Run"; i++) frames(1);
+		Assert.Equal("Run", anim.playing);
+		Assert.True(dust.enableEmission);
+		for (int i = 0; i < 30 && anim.playing != "Idle"; i++) frames(1);
+		Assert.Equal("Idle", anim.playing);
+		Assert.False(dust.enableEmission);
+	}
 }
