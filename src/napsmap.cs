@@ -430,13 +430,17 @@ public class napsmap : MonoBehaviour
 		if (sky_prefab) {
 			switch (sk) {
 			case 0:
-				map_sky = Instantiate (sky_prefab, new Vector3 (0, 0, 0), new Quaternion (0f, 0f, 0f, 0f))as Transform;
+				map_sky = Instantiate (sky_prefab, new Vector3 (0, 0, 0), Quaternion.identity)as Transform;
 					break; 
 			case 1:
-				map_sky = Instantiate (sky_prefab_2, new Vector3 (0, 0, 0), new Quaternion (0f, 0f, 0f, 0f))as Transform;
+				if (sky_prefab_2) {
+					map_sky = Instantiate (sky_prefab_2, new Vector3 (0, 0, 0), Quaternion.identity)as Transform;
+				}
 					break; 
 			case 2:
-				map_sky = Instantiate (sky_prefab_3, new Vector3 (0, 0, 0), new Quaternion (0f, 0f, 0f, 0f))as Transform;
+				if (sky_prefab_3) {
+					map_sky = Instantiate (sky_prefab_3, new Vector3 (0, 0, 0), Quaternion.identity)as Transform;
+				}
 					break; 
 			}
 		}

@@ -43,4 +43,13 @@ public class NapsmapTests : Scene
 		Assert.Equal(0, map.get_tile_at(1, 0, 0));
 		Assert.Equal(0, map.get_tile_at(2, 1, 1));
 	}
+
+	[Fact]
+	public void create_sky_puts_the_sky_upright()
+	{
+		napsmap map = make("map").AddComponent<napsmap>();
+		map.sky_prefab = make("sky").transform;
+		map.create_sky(0);
+		Assert.Equal(Quaternion.identity, GameObject.Find("sky(Clone)").transform.rotation);
+	}
 }
