@@ -102,7 +102,7 @@ public class napsmap : MonoBehaviour
 		// If any texture for sheet t is not loaded yet, the request is stored and retried from
 		// Update.
 		if (tiles_textures == null ||
-		    col_tiles_texture == null ||
+		    col_tiles_textures == null ||
 		    tiles_textures[t] == null ||
 		    col_tiles_textures[t] == null) {
 			book_assign_tiles = t;
@@ -362,9 +362,9 @@ public class napsmap : MonoBehaviour
 
 		if (this.transform.parent != null) {
 			napsmap n = this.transform.parent.gameObject.GetComponent<napsmap> ();
-			// The grandparent's napsmap replaces the parent's when present; a nested map then
+			// Without one on the parent, the grandparent's napsmap is looked up; a nested map then
 			// loads no tile sheet of its own and takes it from assign_tiles.
-			if (this.transform.parent != null && this.transform.parent.transform.parent != null) {
+			if (!n && this.transform.parent.transform.parent != null) {
 				n = this.transform.parent.transform.parent.gameObject.GetComponent<napsmap> ();
 			}
 
@@ -578,8 +578,9 @@ public class napsmap : MonoBehaviour
 
 		// Applies a sheet request deferred by assign_tiles while textures were missing.
 		if (book_assign_tiles != -1) {
-			assign_tiles (book_assign_tiles); 
+			int t = book_assign_tiles;
 			book_assign_tiles = -1; 
+			assign_tiles (t); 
 		}
 
 		if (reloadAndCommit)
@@ -669,6 +670,7 @@ public class napsmap : MonoBehaviour
 		if (t.gameObject.GetComponent<MeshFilter>() != null)
 		{
 			DestroyImmediate(t.gameObject.GetComponent<MeshFilter>());
+			DestroyImmediate(mesh [layer + (sp * 2)]);
 			mesh [layer + (sp * 2)] = null;
 		}
 
