@@ -1969,10 +1969,11 @@ public class player_run : MonoBehaviour
 
 				else if ( Mathf.Abs(hit.normal.x) > 0.95f) {
 					// Only a hit on the side the player is moving toward counts. Blocks with
-					// side_collider push the player back a lane; others just stop colliding.
+					// side_collider, and colliders with no block, push the player back a lane;
+					// other blocks just stop colliding.
 					if ((slot > prev_slot && hit.normal.x < 0) ||
 						(slot < prev_slot && hit.normal.x > 0)) {
-						if( blk.side_collider)
+						if( blk == null || blk.side_collider)
 						{
 							if (prefab_dust != null) {
 								Vector3 pos2 = hit.point;

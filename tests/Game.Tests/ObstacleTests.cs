@@ -53,4 +53,18 @@ public class ObstacleTests : TrackScene
 		Assert.Equal(1, (int)gd.plr_data.current_area);
 		Assert.Equal(GameState.StartGame, run.get_state());
 	}
+
+	[Fact]
+	public void a_lane_change_into_the_side_of_a_collider_with_no_block_takes_the_player_back_to_his_lane()
+	{
+		start_run(0, 2);
+		GameObject wall = make("wall");
+		wall.AddComponent<BoxCollider>();
+		Input.keys_down.Add(KeyCode.LeftArrow);
+		frames(1);
+		run.get_player().SendMessage("OnControllerColliderHit", new ControllerColliderHit { collider = wall.GetComponent<Collider>(), normal = new Vector3(1, 0, 0) });
+		frames(10);
+		Assert.Equal(0, run.get_player().position.x, 1);
+		Assert.False(run.get_player_run().get_dead());
+	}
 }
