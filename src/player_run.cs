@@ -1470,7 +1470,8 @@ public class player_run : MonoBehaviour
 		animator.SetFloat("shield", 0);
 		// The worn shield is only removed when the stock runs out or in a tutorial area.
 		if (get_available_shields() <= 0 || _gamedata.get_current_area_descriptor().tutorial_area) { 
-			Destroy( attached_shield.gameObject);
+			if (attached_shield != null)
+				Destroy( attached_shield.gameObject);
 			attached_shield = null;
 			_gamedata.wear_shield = false;
 		}

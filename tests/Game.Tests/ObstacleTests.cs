@@ -67,4 +67,18 @@ public class ObstacleTests : TrackScene
 		Assert.Equal(0, run.get_player().position.x, 1);
 		Assert.False(run.get_player_run().get_dead());
 	}
+
+	[Fact]
+	public void a_shield_raised_swimming_with_none_worn_ends_with_the_last_one()
+	{
+		area.area_type = AreaType.Swim;
+		gd.plr_data.shields = 1;
+		start_run(0, 2);
+		Input.keys_down.Add(KeyCode.Space);
+		frames(1);
+		Assert.Equal(0, (int)gd.plr_data.shields);
+		Assert.True(run.get_shield_on() > 0);
+		while (run.get_shield_on() > 0) frames(1);
+		Assert.False(gd.wear_shield);
+	}
 }
