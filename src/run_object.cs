@@ -730,7 +730,7 @@ public class run_object : MonoBehaviour
 					{
 						continue;
 					}
-					if(transform.GetChild(c).gameObject.name.Contains(""))
+					if(transform.GetChild(c).gameObject.name.Contains("shadow"))
 					{
 						continue;
 					}
@@ -1222,9 +1222,10 @@ public class run_object : MonoBehaviour
 			{
 				if(activation_distance!=0 && anim && anim_done && anim.isPlaying)
 				{
-					// frame counts seconds. Event frames are divided by 30, so frame 45 fires 1.5
-					// seconds after activation.
-					frame+=(Time.deltaTime*frame_speed*anim_speed);
+					// frame counts seconds of the animation, at frame_speed as its states play.
+					// Event frames are divided by 30, so frame 45 fires 1.5 seconds after
+					// activation at speed 1.
+					frame+=(Time.deltaTime*frame_speed);
 					for(int c=0;c<efx_events.Length;c++)
 					{
 						efx_event e=efx_events[c];
@@ -1250,7 +1251,7 @@ public class run_object : MonoBehaviour
 							e.internal_done=true;
 						}
 					}
-					if(frame>=(efx_frame/30f))
+					if(!efx_done && frame>=(efx_frame/30f))
 					{
 						if(efx_prefab!=null)
 						{

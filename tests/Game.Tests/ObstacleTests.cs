@@ -81,4 +81,34 @@ public class ObstacleTests : TrackScene
 		while (run.get_shield_on() > 0) frames(1);
 		Assert.False(gd.wear_shield);
 	}
+
+	static int count(string name) { return System.Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.name == name + "(Clone)").Length; }
+
+	[Fact]
+	public void an_activated_object_fires_its_effects_once_on_its_animation_time_and_a_hit_flashes_the_mesh_of_its_child()
+	{
+		run_object chest = area.blocks.generic[0].GetComponent<run_object>();
+		chest.gameObject.AddComponent<Animation>()["active"].clip = new AnimationClip { name = "active" };
+		chest.activation_distance = 20;
+		chest.anim_speed = 2;
+		chest.game_anim_speed_multiplier = 0;
+		chest.efx_prefab = prefab("efx").transform;
+		chest.efx_frame = 30;
+		chest.efx_events = new[] { new efx_event { frame = 30, prefab = prefab("spark").transform } };
+		chest.life = 3;
+		Texture ramp = new Texture2D(1, 1);
+		make("body", chest.transform).AddComponent<MeshRenderer>().material.SetTexture("_HitRamp", ramp);
+		start_run(0, 2);
+		while (find("chest") == null || !find("chest").GetComponent<Animation>().isPlaying) frames(1);
+		// Frame 30 is a second of the animation, half a second at speed 2.
+		frames(3);
+		Assert.Equal(0, count("spark"));
+		frames(10);
+		Assert.Equal(1, count("spark"));
+		Assert.Equal(1, count("efx"));
+
+		Transform c = find("chest");
+		c.GetComponent<run_object>().hit(1, false);
+		Assert.Same(ramp, c.FindChild("body").GetComponent<MeshRenderer>().material.GetTexture("_Ramp"));
+	}
 }
