@@ -895,7 +895,7 @@ public partial class runner : MonoBehaviour{
         if (_gamedata.quest != null && _gamedata.quest_count >= (_gamedata.quest.get_target())){
             quest_completion_time = 0.5f;
         }
-        // The Space key sets the quest count straight to its target.
-        if (Input.GetKeyDown(KeyCode.Space)) _gamedata.quest_count = _gamedata.quest.get_target();
+        // With cheats on, the Space key sets the quest count straight to its target.
+        if (_gamedata.cheats != 0 && Input.GetKeyDown(KeyCode.Space)) _gamedata.quest_count = _gamedata.quest.get_target();
     }
 }

@@ -132,4 +132,24 @@ public class MapTests : TrackScene
 		Assert.Equal(0, (int)gd.plr_data.current_area);
 		Assert.NotEqual(GameState.Map, run.get_state());
 	}
+
+	[Fact]
+	public void space_in_a_quest_run_completes_the_quest_only_with_cheats_on()
+	{
+		quest.type = QuestType.Collect;
+		quest.action_count = 3;
+		area.patterns.side_quests_map = area.patterns.runner_map;
+		Host.start();
+		frames(5);
+		open_quest();
+		map_screen.button_click(new[] { 1000, 0 });
+		while (run.get_state() != GameState.Play) frames(1);
+		Input.keys_down.Add(KeyCode.Space);
+		frames(1);
+		Assert.Equal(0, gd.quest_count);
+		gd.cheats = 1;
+		Input.keys_down.Add(KeyCode.Space);
+		frames(1);
+		Assert.Equal(3, gd.quest_count);
+	}
 }
