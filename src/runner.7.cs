@@ -305,10 +305,9 @@ public partial class runner : MonoBehaviour
 		//valid checkpoint index
 
 		_gamedata.plr_data.current_checkpoint_offset += _gamedata.valid_checkpoint_offset;
-		// Clamps to the area's last pattern index; an offset equal to total_patterns is not
-		// clamped by this test.
+		// Clamps to the area's last pattern index.
 		if (_gamedata.plr_data.current_checkpoint_offset
-			> _gamedata.get_current_area().total_patterns)
+			>= _gamedata.get_current_area().total_patterns)
 			_gamedata.plr_data.current_checkpoint_offset = 
 				_gamedata.get_current_area().total_patterns - 1;
 
