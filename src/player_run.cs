@@ -756,7 +756,7 @@ public class player_run : MonoBehaviour
 			else star_time = 0;
 
 			if (attached_sword != null)
-				if ((_game.get_player_run().get_actions_mask() & 16)==0 && (_game.get_player_run().get_actions_mask() & 128)==0)
+				if (sword_off_timer > 0 || (_game.get_player_run().get_actions_mask() & 16)==0 && (_game.get_player_run().get_actions_mask() & 128)==0)
 					attached_sword.gameObject.SetActive(false);
 				else
 					attached_sword.gameObject.SetActive(true);

@@ -54,7 +54,7 @@ public partial class runner : MonoBehaviour
         }
 
         // setup frontend look
-        frontend.FindChild ("IntroCamera").gameObject.GetComponent <lookat> ().index = Mathf.FloorToInt (Random.value * _frontend.gameObject.GetComponent <lookat> ().eye.Length);
+        frontend.FindChild ("IntroCamera").gameObject.GetComponent <lookat> ().index = Random.Range (0, _frontend.gameObject.GetComponent <lookat> ().eye.Length);
     }
 
     void precalculate_patterns ()

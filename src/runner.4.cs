@@ -604,7 +604,7 @@ public partial class runner : MonoBehaviour {
 				
 				if ( (jumps & (1 << y)) != 0 ) {
 					// jump
-					if (tmp_fr_jumpers[0 + y/2*2] != 0 ) {
+					if (tmp_fr_jumpers[0 + y/2*2] != 0 && tmp_fr_jumpers[0 + y/2*2] != Mathf.FloorToInt(zb)) {
 						tmp_fr_jumpers[1 + y/2*2] = Mathf.FloorToInt(zb);
 						tmp_fr_jump_heights[1 + y/2*2] = pos.y;
 					} else {
