@@ -756,7 +756,7 @@ public class player_run : MonoBehaviour
 			else star_time = 0;
 
 			if (attached_sword != null)
-				if ((_game.get_player_run().get_actions_mask() & 16)==0 && (_game.get_player_run().get_actions_mask() & 128)==0)
+				if (sword_off_timer > 0 || (_game.get_player_run().get_actions_mask() & 16)==0 && (_game.get_player_run().get_actions_mask() & 128)==0)
 					attached_sword.gameObject.SetActive(false);
 				else
 					attached_sword.gameObject.SetActive(true);
@@ -1470,7 +1470,8 @@ public class player_run : MonoBehaviour
 		animator.SetFloat("shield", 0);
 		// The worn shield is only removed when the stock runs out or in a tutorial area.
 		if (get_available_shields() <= 0 || _gamedata.get_current_area_descriptor().tutorial_area) { 
-			Destroy( attached_shield.gameObject);
+			if (attached_shield != null)
+				Destroy( attached_shield.gameObject);
 			attached_shield = null;
 			_gamedata.wear_shield = false;
 		}
@@ -1969,10 +1970,11 @@ public class player_run : MonoBehaviour
 
 				else if ( Mathf.Abs(hit.normal.x) > 0.95f) {
 					// Only a hit on the side the player is moving toward counts. Blocks with
-					// side_collider push the player back a lane; others just stop colliding.
+					// side_collider, and colliders with no block, push the player back a lane;
+					// other blocks just stop colliding.
 					if ((slot > prev_slot && hit.normal.x < 0) ||
 						(slot < prev_slot && hit.normal.x > 0)) {
-						if( blk.side_collider)
+						if( blk == null || blk.side_collider)
 						{
 							if (prefab_dust != null) {
 								Vector3 pos2 = hit.point;
