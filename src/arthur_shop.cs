@@ -189,9 +189,9 @@ public class arthur_shop : MonoBehaviour {
 					_y += items[i].get_extension();
 				}
 				// Maximum offset is the total row extension minus the visible span, so the last
-				// row can reach the view but not pass it.
+				// row can reach the view but not pass it; rows that fit the view keep the initial offset.
 				_y -= clip_size+Mathf.Abs(initial_offset);
-				if(target_offset > _y) target_offset = _y;
+				if(target_offset > _y) target_offset = Mathf.Max(_y,initial_offset);
 				}
 			}
 			_gamedata.drag_time += Time.deltaTime;

@@ -86,4 +86,18 @@ public class StoreTests : RunnerScene
 		Assert.Equal(500, (int)gd.plr_data.coins);
 		Assert.Empty(billing.owned);
 	}
+
+	[Fact]
+	public void a_list_that_fits_its_clip_stays_at_its_start_when_dragged()
+	{
+		GameObject.Find("STORE").transform.FindChild("canvas_shop").FindChild("clip").GetComponent<RectTransform>().sizeDelta = new Vector2(0, 1000);
+		open_store();
+		arthur_shop list = GameObject.Find("STORE/canvas_shop").GetComponent<arthur_shop>();
+		Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+		Input.mouse_buttons[0] = true;
+		frames(1);
+		Input.mousePosition += new Vector3(0, 0.2f * Screen.height, 0);
+		frames(1);
+		Assert.Equal(0f, list.offset);
+	}
 }
