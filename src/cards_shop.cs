@@ -54,6 +54,7 @@ public class cards_shop : MonoBehaviour {
 	
 	bool pressed;
 	bool swiped;
+	int _flag_raycast;
 	
 	Transform canvas;
 	RectTransform area_characters;
@@ -144,9 +145,10 @@ public class cards_shop : MonoBehaviour {
 				obj.transform.localRotation=Quaternion.Euler(0, 0, 0);
 				
 				float cs=shop_items.cards[_index].gameObject.GetComponent<arthur_card>().model_scale;
-				// Scale comes from the card's own model_prefab even when the stand is shown, so
-				// model_prefab must not be null here.
-				obj.transform.localScale=shop_items.cards[_index].gameObject.GetComponent<arthur_card>().model_prefab.transform.localScale*0.5f;
+				// Scale comes from the card's own model_prefab even when the stand is shown; a card
+				// without a model takes the stand's own scale.
+				Transform _scale_prefab=shop_items.cards[_index].gameObject.GetComponent<arthur_card>().model_prefab;
+				obj.transform.localScale=((_scale_prefab!=null)?_scale_prefab:_transform).transform.localScale*0.5f;
 				obj.name="object";
 				
 				Animation _cur_anim=obj.GetComponent<Animation>();
@@ -291,16 +293,16 @@ public class cards_shop : MonoBehaviour {
 		Ray _ray=camera.ScreenPointToRay(new Vector3(_mpos.x, _mpos.y, 100));
 		
 		RaycastHit _rchit;
-		int _flag_raycast=1;
+		if (!pressed) _flag_raycast=1;
 		
 		BoxCollider _fg = _items.GetComponent<BoxCollider>();
 		
-		// A hit on the strip collider means a scroll drag (2); otherwise the drag spins the model
-		// (1).
+		// A press on the strip collider starts a scroll drag (2); otherwise the drag spins the model
+		// (1). The mode holds until release, wherever the finger goes.
 		if (_fg.Raycast(_ray, out _rchit, 10)){
 			
 			_pos2=_rchit.point;
-			_flag_raycast=2;
+			if (!pressed) _flag_raycast=2;
 		}
 			
 		if (input_class.get_click(0)){
@@ -349,7 +351,6 @@ public class cards_shop : MonoBehaviour {
 							
 							generate_object();
 							_flag_raycast=0;
-							pressed=false;
 							break;
 						}
 					}

@@ -37,6 +37,28 @@ public class CardsTests : RunnerScene
 		Assert.Equal(GameState.FrontEnd, run.get_state());
 	}
 
+	[Fact]
+	public void a_card_without_a_model_shows_its_stand_and_a_drag_leaving_the_strip_still_snaps_to_the_next_card()
+	{
+		arthur_shop_items items = run.prefab_parameters.GetComponent<arthur_shop_items>();
+		items.cards[0].GetComponent<arthur_card>().model_prefab = null;
+		gd.plr_data.obtain_card(1);
+		game.SendMessage("button_click", new[] { (int)GameState.CardsShop, 0 });
+		frames(20);
+		Assert.NotNull(GameObject.Find("CARDS/_man_/object"));
+
+		// The finger leaves the strip upwards while it drags, and lifts there.
+		GameObject.Find("CARDS").GetComponent<cards_shop>().camera.transform.position = new Vector3(0.2f, 0, -2);
+		Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+		Input.mouse_buttons[0] = true;
+		frames(1);
+		Input.mousePosition += new Vector3(-0.06f * Screen.width, 0.4f * Screen.height, 0);
+		frames(1);
+		Input.mouse_buttons[0] = false;
+		frames(5);
+		Assert.NotNull(GameObject.Find("CARDS/_man_/object/face"));
+	}
+
 	/// <summary>The texts of the collectibles screen's counters, wherever they sit on it.</summary>
 	static string[] counters()
 	{
