@@ -51,6 +51,7 @@ public class shop : MonoBehaviour {
 	Vector2 prev_pos;
 	bool pressed;
 	bool swiped;
+	int moveby;
 	Transform canvas;
 	Transform ar_canvas;
 	RectTransform area_characters;
@@ -677,9 +678,9 @@ public class shop : MonoBehaviour {
 					descriptors[i] = character_item.shop_item;
 				}
 
-				// Without a set sku, the instance name is used.
+				// Without a set sku, the prefab's name is used.
 				if ( (descriptors[i].sku == null) || (descriptors[i].sku.Length <= 0) ) {
-					descriptors[i].sku = armour.gameObject.name;
+					descriptors[i].sku = arr[i].gameObject.name;
 				}
 
 				if ( (descriptors[i].sku != null) && (descriptors[i].sku.Length > 0) ) {
@@ -811,13 +812,14 @@ public class shop : MonoBehaviour {
 		RaycastHit hitInfo;
 	
 		BoxCollider bc = _items.GetComponent<BoxCollider>();
-		int moveby = 1;
+		if (!pressed) moveby = 1;
 		
-		// moveby records what the current press drags. 1 turns the character, 2 slides the item
-		// row when the ray hits the row's box collider, and 0 means the press hit a gray marker.
+		// moveby records what the current press drags, set at the press and kept until release. 1
+		// turns the character, 2 slides the item row when the ray hits the row's box collider,
+		// and 0 means the press hit a gray marker.
 		if (bc.Raycast(touch_ray_in_world, out hitInfo, 10f)) {
 			touch_position_2d_camera = hitInfo.point;
-			moveby = 2;
+			if (!pressed) moveby = 2;
 		}
 		
 		if (input_class.get_click(0)) {
@@ -844,8 +846,8 @@ public class shop : MonoBehaviour {
 				swiped = false;
 				swipe_time = 0f;
 
-				// Tapping a gray "current" marker selects that item at once and ends the press, so
-				// this tap does not also start a drag.
+				// Tapping a gray "current" marker selects that item at once and ends the drag for
+				// this touch, so the touch does not also drag.
 				for (int i=0; i<_items.childCount; i++) {
 					Transform child = _items.GetChild(i);
 
@@ -860,7 +862,6 @@ public class shop : MonoBehaviour {
 								set_indices();
 								generate_character();
 								moveby = 0;
-								pressed = false;
 								break;
 							}
 						}

@@ -118,6 +118,7 @@ public class short_shop_item : MonoBehaviour {
 				// Opens at 8 per second, about 0.125 s, and closes at half that speed.
 				extend_time+=Time.deltaTime * 8.0f;
 				if(extend_time >= 1) {
+					extend_time = 1;
 					buttons.gameObject.SetActive(true);
 				}
 			}

@@ -79,4 +79,34 @@ public class ShopTests : RunnerScene
 		panel.button_click(new[] { 102, 0 });
 		Assert.Equal(0, (int)gd.plr_data.current_shield);
 	}
+
+	[Fact]
+	public void a_drag_whose_finger_leaves_the_row_still_snaps_to_the_next_item()
+	{
+		shop s = open_shop();
+		s.camera.transform.position = new Vector3(0.2f, 0, -2);
+		s.button_click(new[] { ARTHUR_PAGES.shields, 0 });
+		frames(2);
+
+		// The finger leaves the row upwards while it drags, and lifts there.
+		shop_item panel = GameObject.Find("SHOP/canvas/prefab_shop_item(Clone)").GetComponent<shop_item>();
+		Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+		Input.mouse_buttons[0] = true;
+		frames(1);
+		Input.mousePosition += new Vector3(-0.06f * Screen.width, 0.4f * Screen.height, 0);
+		frames(1);
+		Input.mouse_buttons[0] = false;
+		frames(5);
+		Assert.Equal(1, panel._id);
+	}
+
+	[Fact]
+	public void the_refills_panel_opens_to_its_full_height()
+	{
+		open_shop();
+		short_shop_item mini = GameObject.Find("SHOP/canvas/shop_mini").GetComponent<short_shop_item>();
+		mini.button_click(new[] { 0, 0 });
+		frames(3);
+		Assert.Equal(240f, mini.GetComponent<RectTransform>().sizeDelta.y);
+	}
 }
