@@ -443,8 +443,8 @@ public partial class runner : MonoBehaviour {
 		// not empty. Otherwise the descriptors keep their current values.
 		if ((_gamedata.products_list != null) && (_gamedata.products_list.Count > 0)) {
 			for ( int k=0; k<store.Length; k++ ) {
-			    int t1 = 0;
-			    int t2 = 0;
+			    long t1 = 0;
+			    long t2 = 0;
 			    string sk = store[k].sku;
 				if (store[k].discounted) sk = sk + "_discount";
 				for ( int j=0; j<_gamedata.products_list.Count; j++ ) {
@@ -452,7 +452,7 @@ public partial class runner : MonoBehaviour {
 					// The first pass always matches the base SKU, so t1 is the undiscounted
 					// reference price in micros.
 					if (prod.SKU.CompareTo(store[k].sku) == 0) {
-						t1 = int.Parse( prod.priceAmountMicros );
+						t1 = long.Parse( prod.priceAmountMicros );
 						break;
 					}
 				}
@@ -462,15 +462,15 @@ public partial class runner : MonoBehaviour {
 					// supplies both t2 and the display price, so a discounted item shows the
 					// discounted store price.
 					if (prod.SKU.CompareTo(sk) == 0) {
-						t2 = int.Parse( prod.priceAmountMicros );
+						t2 = long.Parse( prod.priceAmountMicros );
 						store[k].price = prod.price;
 						break;
 					}
 				}
 				// Worked example: a base price of 2,000,000 micros (t1) and a discounted price of
-				// 1,000,000 (t2) give 101 - 50 = 51, shown as "-51%". With no discount, sk equals
-				// the base SKU, so t2 equals t1 and the label reads "-1%".
-				store[k].discount_amount = "-" + Mathf.FloorToInt(101 - ((float)t2 / (float)t1 * 100)).ToString() + "%";
+				// 1,000,000 (t2) give 100 - 50 = 50, shown as "-50%". With no discount, sk equals
+				// the base SKU, so t2 equals t1 and the label reads "-0%".
+				store[k].discount_amount = "-" + Mathf.FloorToInt(100 - ((float)t2 / (float)t1 * 100)).ToString() + "%";
 			}
 		}
 	}

@@ -56,7 +56,7 @@ public class StoreTests : RunnerScene
 		shop_item row = open_store();
 		Assert.True(coins.discounted);
 		Assert.Equal("$1", coins.price);
-		Assert.Equal("-51%", coins.discount_amount);
+		Assert.Equal("-50%", coins.discount_amount);
 
 		billing.paying.Add("sku_coins_a_discount");
 		row.button_click(new[] { 101, 0 });
@@ -64,6 +64,14 @@ public class StoreTests : RunnerScene
 		Assert.False(coins.discounted);
 		Assert.DoesNotContain(7, gd.discounts_items);
 		Assert.Equal(500, (int)gd.plr_data.coins);
+	}
+
+	[Fact]
+	public void a_pack_priced_in_the_thousands_of_its_currency_shows_its_price()
+	{
+		billing.products[0] = new GoogleProductTemplate { SKU = "sku_coins_a", price = "Rp 30.000", priceAmountMicros = "30000000000" };
+		open_store();
+		Assert.Equal("Rp 30.000", coins.price);
 	}
 
 	[Fact]
