@@ -282,10 +282,10 @@ public class chests_shop : MonoBehaviour
 						
 						foreach (AnimationState state in anim) 
 						{
-							// The chest has finished closing (reverse playback, or time back at
-							// zero). It goes back to idle and its mask bit is cleared so it can be
-							// opened again.
-							if(state.speed < 0 || state.time <= 0)
+							// The chest has finished closing (reverse playback with its time back
+							// at zero). It goes back to idle and its mask bit is cleared so it can
+							// be opened again.
+							if(state.speed < 0 && state.time <= 0)
 							{
 								anim.wrapMode = WrapMode.Loop;
 								anim.Play("idle", PlayMode.StopAll);
@@ -294,10 +294,10 @@ public class chests_shop : MonoBehaviour
 									state2.speed = 1;
 									state2.time = 0;
 								}
+								
+								chest_mask &= ~(1 << n);
 							}
 						}
-						
-						chest_mask &= ~(1 << n);
 					}
 				}
 			}
@@ -481,8 +481,8 @@ public class chests_shop : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Returns the first collider hit by a ray from the click position, or null while input is
-	/// still inactive. RaycastAll order is not sorted by distance.
+	/// Returns the nearest collider hit by a ray from the click position, or null while input is
+	/// still inactive. RaycastAll order is not sorted by distance, so the hits are sorted first.
 	/// </summary>
 	Transform check_collisions()
 	{
@@ -490,6 +490,7 @@ public class chests_shop : MonoBehaviour
 		Ray ray = camera.ScreenPointToRay( new Vector3(vec.x, vec.y, 0.1f) );
 		RaycastHit[] hits;
 		hits = Physics.RaycastAll(ray, 500.0f);
+		System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 		
 		Transform touched_object = null;
 		

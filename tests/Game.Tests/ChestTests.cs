@@ -91,4 +91,22 @@ public class ChestTests : RunnerScene
 		tap(new Vector3(0, 0, 0.5f));
 		open_and_take(0.175f);
 	}
+
+	[Fact]
+	public void a_tap_on_the_prize_in_front_of_its_chest_takes_the_prize()
+	{
+		gd.plr_data.prizes = 1;
+		button.button_click(new[] { 0x19A, 0 });
+		frames(20);
+		look_down();
+		tap(new Vector3(0, 0, -0.1f));
+		frames(35);
+
+		// Seen from in front, the prize hides the chest behind it: the tap goes to the prize.
+		Transform chest = GameObject.Find("CHEST/chest_prize(Clone)").transform, prize = GameObject.Find("CHEST/deploy_me").transform;
+		screen.camera.transform.position = prize.position + (prize.position - chest.position).normalized;
+		screen.camera.transform.LookAt(chest.position);
+		tap(prize.position);
+		Assert.True(screen.transform.FindChild("Canvas").FindChild("panel_container").gameObject.activeSelf);
+	}
 }
