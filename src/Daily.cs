@@ -72,11 +72,12 @@ public class daily : MonoBehaviour
         System.DateTime a = _gamedata.get_first_date();
         System.DateTime b = System.DateTime.Now;
 
-        // Builds tomorrow's date at the clock time of the first recorded date, so the daily unlock
+        // Builds the next date at the clock time of the first recorded date, so the daily unlock
         // recurs at that time of day. Example: first date 09:30:00, now 14:00:00 gives a target of
-        // tomorrow 09:30:00 and a countdown of 19:30:00.
+        // tomorrow 09:30:00 and a countdown of 19:30:00; now 08:00:00 gives today 09:30:00.
         System.DateTime now = new System.DateTime(b.Year, b.Month, b.Day, a.Hour, a.Minute, a.Second);
-        now = now.AddDays(1);
+        if (now <= b)
+            now = now.AddDays(1);
 
         if (_gamedata.plr_data.current_crystal >= 3 && _gamedata.plr_data.deployed_daily == 0)
         {
