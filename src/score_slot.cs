@@ -42,9 +42,9 @@ public class score_slot : MonoBehaviour {
 		}
 		else
 		{
-			// Offline faces come from a 32x32 atlas; face % 31 keeps columns within 0..30, e.g.
-			// face 40 gives column 9, row 1.
-			icon.GetComponent<RawImage>().uvRect = new Rect((face % 31) * (1 / 32f), (face / 32) * (1 / 32f), 1 / 32f, 1 / 32f);
+			// Offline faces come from a 32x32 atlas; face % 32 is the column and face / 32 the row,
+			// e.g. face 40 gives column 8, row 1.
+			icon.GetComponent<RawImage>().uvRect = new Rect((face % 32) * (1 / 32f), (face / 32) * (1 / 32f), 1 / 32f, 1 / 32f);
 		}
 
 	}

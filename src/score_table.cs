@@ -166,7 +166,10 @@ public class score_table : MonoBehaviour
 		}
 
 		_gamedata.score_mode = current_mode;
+		// reset() starts a visit at all time; a tapped timespan is kept.
+		int timespan = current_timespan;
 		reset();
+		current_timespan = timespan;
 	}
 
 
@@ -302,11 +305,11 @@ public class score_table : MonoBehaviour
 
 					float end_table = 0;
 
-					// 80 units per real row, less the visible clip height, plus 320 slack, caps
-					// the scroll; e.g. 50 rows and clip 600 give 3720.
+					// 92 units per real row, less the visible clip height, plus 320 slack, caps
+					// the scroll; e.g. 50 rows and clip 600 give 4320.
 					for (int i = 0; i < num_real_scores; i++)
 					{
-						end_table += 80;
+						end_table += 92;
 					}
 					end_table -= (clip_size + Mathf.Abs(initial_offset));
 					end_table += 320;
@@ -396,11 +399,11 @@ public class score_table : MonoBehaviour
 									if (plr == player) _gamedata.playservice_rank = i - 1;
 
 									if (plr.icon != null)
-										items[i - 1].set(plr.name, plr.icon, (int)sc.score, i, 0, plr);
+										items[i - 1].set(plr.name, plr.icon, (int)sc.score, i, 0, plr == player ? plr : null);
 									else if (plr.image != null)
-										items[i - 1].set(plr.name, plr.image, (int)sc.score, i, 0, plr);
+										items[i - 1].set(plr.name, plr.image, (int)sc.score, i, 0, plr == player ? plr : null);
 									else
-										items[i - 1].set(plr.name, null, (int)sc.score, i, 0, plr);
+										items[i - 1].set(plr.name, null, (int)sc.score, i, 0, plr == player ? plr : null);
 								}
 								else
 								{

@@ -82,4 +82,55 @@ public class ScoreTests : RunnerScene
 		Assert.Equal(0, gd.playservice_rank);
 		Assert.False(row(1).gameObject.activeSelf);
 	}
+
+	[Fact]
+	public void offline_a_face_past_the_atlas_first_row_shows_its_cell_and_a_drag_brings_the_fiftieth_row_into_view()
+	{
+		Transform table = GameObject.Find("SCORES").transform.FindChild("score_table");
+		make("clip", table, true).GetComponent<RectTransform>().sizeDelta = new Vector2(0, 600);
+		end_run(0);
+		gd.get_hiscores(0)[1].set("Ann", 0, 40, false);
+		game.SendMessage("button_click", new[] { (int)GameState.Scores, 0 });
+		frames(20);
+		// Face 40 is column 8, row 1 of the 32-wide atlas.
+		Assert.Equal(new Rect(8 / 32f, 1 / 32f, 1 / 32f, 1 / 32f), row(1).FindChild("icon").GetComponent<RawImage>().uvRect);
+
+		// A long drag up stops with the last row inside the 600 units of the clip.
+		Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+		Input.mouse_buttons[0] = true;
+		frames(1);
+		Input.mousePosition += new Vector3(0, 10000, 0);
+		frames(1);
+		Input.mouse_buttons[0] = false;
+		frames(1);
+		Assert.InRange(row(49).GetComponent<RectTransform>().anchoredPosition.y, -600, 0);
+	}
+
+	[Fact]
+	public void signed_in_only_the_players_row_is_highlighted_and_the_week_button_leaves_out_older_scores()
+	{
+		GooglePlayManager gp = SA_Singleton<GooglePlayManager>.instance;
+		SA_Singleton<GooglePlayConnection>.instance.account = new GooglePlayerTemplate("p1", "me", "", "", "", "");
+		game.GetComponent<ad_play>().connect();
+		gp.players.Add(new GooglePlayerTemplate("p2", "ann", "", "", "", ""));
+		score_table table = GameObject.Find("SCORES").transform.FindChild("score_table").GetComponent<score_table>();
+		score_slot slot = table.score_prefab.gameObject.AddComponent<score_slot>();
+		slot.normal = Color.white;
+		slot.hi_player = Color.yellow;
+		end_run(0);
+		GPLeaderBoard board = gp.GetLeaderBoard(gd.get_leaderboard_id(0));
+		board.scores.Add(new GPScore("p2", 5000) { time = System.DateTime.Now.AddDays(-30) });
+		board.scores.Add(new GPScore("p1", 1234));
+		game.SendMessage("button_click", new[] { (int)GameState.Scores, 0 });
+		frames(20);
+		Assert.Equal("ann", row(0).FindChild("name").FindChild("txt").GetComponent<Text>().text);
+		Assert.Equal(Color.white, row(0).FindChild("scroll").GetComponent<Image>().color);
+		Assert.Equal(Color.yellow, row(1).FindChild("scroll").GetComponent<Image>().color);
+
+		// The week's board: Ann's score is a month old.
+		table.button_click(new[] { 4 });
+		frames(20);
+		Assert.Equal("me", row(0).FindChild("name").FindChild("txt").GetComponent<Text>().text);
+		Assert.False(row(1).gameObject.activeSelf);
+	}
 }
