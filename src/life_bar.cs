@@ -38,9 +38,9 @@ public class life_bar : MonoBehaviour {
 		_game = GameObject.Find("game").GetComponent<runner>();
 		set_childs();
 		offset = off;
-		// 0.5 s total: the bar holds at lf_from at the start; Update's t_factor gives 0 for time
-		// at or below 0.5, so the bar shows lf_to.
-		time = 0.5f;
+		// 1 s total: Update's t_factor moves the bar from lf_from to lf_to in the first 0.5 s,
+		// then it shows lf_to and fades out in the last 0.25 s.
+		time = 1f;
 		life_from = lf_from;
 		life_to = lf_to;
 		lives = lvs;

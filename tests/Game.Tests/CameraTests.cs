@@ -49,14 +49,14 @@ public class RunDecorationTests : TrackScene
 		jar.life_bar_show = true;
 		gd.plr_data.ammos = 1;
 		start_run(0, 1);
-		while (run.get_player().position.z < 50) frames(1);
+		while (run.get_player().position.z < 45) frames(1);
 		Transform j = System.Array.Find(run.get_blocks(), b => b != null && b.name == "jar(Clone)");
 		Input.keys_down.Add((KeyCode)306);
 		frames(1);
 		System.Array.Find(Object.FindObjectsOfType<arthur_weapon>(), w => w.name == "weapon(Clone)").SendMessage("OnCollisionEnter", new Collision { collider = j.GetComponent<Collider>() });
 		life_bar bar = run.get_canvas().GetComponentInChildren<life_bar>();
 		Assert.Equal("3", bar.transform.FindChild("txt").GetComponent<UnityEngine.UI.Text>().text);
-		frames(1);
+		frames(6);
 		Assert.Equal(2 / 3f, bar.transform.FindChild("life_rest").localScale.x, 3);
 		frames(3);
 		Assert.InRange(bar.transform.FindChild("txt").GetComponent<UnityEngine.UI.Text>().color.a, 0.1f, 0.9f);
