@@ -41,7 +41,7 @@ public class units : MonoBehaviour
 	public void LateUpdate()
 	{
 		// The counter lives only as long as the object it follows is active.
-		if ( attach_node.gameObject.activeSelf == false ) Destroy( gameObject );
+		if ( attach_node == null || attach_node.gameObject.activeSelf == false ) Destroy( gameObject );
 		calc_pos();
 	}
 

@@ -105,4 +105,25 @@ public class RunDecorationTests : TrackScene
 		frames(1);
 		Assert.True(c == null);
 	}
+
+	[Fact]
+	public void a_units_counter_goes_when_its_node_is_destroyed()
+	{
+		Host.start();
+		GameObject canvas = make("canvas", null, true);
+		canvas.AddComponent<Canvas>();
+		GameObject cam = make("cam");
+		cam.AddComponent<Camera>();
+		GameObject node = make("prize");
+		node.transform.position = new Vector3(0, 0, 10);
+		GameObject u = make("units", canvas.transform, true);
+		make("txt", u.transform, true).AddComponent<UnityEngine.UI.Text>();
+		units c = u.AddComponent<units>();
+		c.pop(5, node.transform, cam.GetComponent<Camera>(), canvas.GetComponent<Canvas>(), 0);
+		frames(1);
+		Assert.True(c != null);
+		Object.Destroy(node);
+		frames(2);
+		Assert.True(c == null);
+	}
 }
