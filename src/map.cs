@@ -408,6 +408,7 @@ public class map : MonoBehaviour
             btn_tutorial.gameObject.GetComponent<canvas_button> ().working = true;
             btn_play.gameObject.GetComponent<canvas_button> ().working = true;
             btn_quit.gameObject.GetComponent<canvas_button> ().working = true;
+            btn_route.gameObject.GetComponent<canvas_button> ().working = true;
             play_panel.gameObject.SetActive (false);
             quest_panel.gameObject.SetActive (false);
             area_panel.gameObject.SetActive (false);
