@@ -29,7 +29,7 @@ public class entering : MonoBehaviour {
 		}
 		// 1.57 is about pi/2, so srange goes from 1 at timer=time down to 0 when the timer ends.
 		// The panel slides from start+offset to start.
-		float srange = Mathf.Sin((timer/time)*1.57f);
+		float srange = time > 0 ? Mathf.Sin((timer/time)*1.57f) : 0;
 		off = new Vector2(offset_x*srange, offset_y*srange);
 		off.x += Mathf.Sin(sin_timer*3.5f)*wray;
 		off.y += Mathf.Cos(sin_timer*2.7f)*wray;
