@@ -89,11 +89,11 @@ public class intro : MonoBehaviour {
 			
 
 			if ((time_brilebex <= 0f) && (time_team > 0)){
+				logo_team.gameObject.SetActive( true );
 				logo_team.gameObject.GetComponent<Renderer>().material.color = new Color(1,1,1, Mathf.Cos((time_team)*1.57f))	;
 				time_team -= Time.deltaTime;
 				legal.gameObject.GetComponent<Text>().color = new Color(0,0,0, Mathf.Cos( time_team*1.57f ));
 				if (time_team <= 0){
-					logo_team.gameObject.SetActive( true );
 					logo_game.gameObject.SetActive( true );
 				}
 
