@@ -136,9 +136,9 @@ public class canvas_button : MonoBehaviour {
 
 			inactive_time-=Time.deltaTime;
 			
-			// A click fires on release only if the touch began and ended inside and the drag
-			// lasted under 0.25 s, so a swipe does not count.
-			if (pressed  && _gamedata.drag_time<0.25f){
+			// A click fires on release only if the touch began and ended inside, the drag
+			// lasted under 0.25 s, so a swipe does not count, and the inactivity delay is over.
+			if (pressed  && _gamedata.drag_time<0.25f && inactive_time<=0){
 				Vector2 _pos=input_class.get_click_pos();
 				RectTransform r = GetComponent<RectTransform>();
 			
