@@ -100,9 +100,9 @@ public class floating_button : MonoBehaviour {
 		if(selected) {return;}
 		if(input_class.get_click(0)) {
 			if(!pressed) {
-				// The first frame of a press records the start point. Later frames record the end
-				// point.
-				_start_click_pos 	= input_class.get_click_pos();
+				// The first frame of a press records the start point, and the end point too for a
+				// one-frame tap. Later frames record the end point.
+				_start_click_pos 	= _end_click_pos = input_class.get_click_pos();
 			} else {
 				_end_click_pos 		= input_class.get_click_pos();
 			}
