@@ -34,7 +34,7 @@ public class circle_bar : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		GetComponent<Renderer>().material.mainTextureOffset = new Vector2(offset, 0);
+		(Application.isPlaying ? GetComponent<Renderer>().material : GetComponent<Renderer>().sharedMaterial).mainTextureOffset = new Vector2(offset, 0);
 	}
 	
 	void generate()
