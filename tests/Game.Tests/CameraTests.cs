@@ -80,8 +80,10 @@ public class RunDecorationTests : TrackScene
 		Assert.Equal(y, s.transform.rotation.eulerAngles.y, 3);
 	}
 
-	[Fact]
-	public void a_units_counter_shows_its_count_over_its_node_and_goes_when_the_node_is_switched_off()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void a_units_counter_shows_its_count_over_its_node_and_goes_when_the_node_is_switched_off_or_destroyed(bool destroyed)
 	{
 		Host.start();
 		frames(5);
@@ -101,28 +103,8 @@ public class RunDecorationTests : TrackScene
 		// At the centre of the view, scaled down with its depth.
 		Assert.Equal(Vector2.zero, u.GetComponent<RectTransform>().anchoredPosition);
 		Assert.InRange(u.transform.localScale.x, 0.5f, 0.99f);
-		node.SetActive(false);
-		frames(1);
-		Assert.True(c == null);
-	}
-
-	[Fact]
-	public void a_units_counter_goes_when_its_node_is_destroyed()
-	{
-		Host.start();
-		GameObject canvas = make("canvas", null, true);
-		canvas.AddComponent<Canvas>();
-		GameObject cam = make("cam");
-		cam.AddComponent<Camera>();
-		GameObject node = make("prize");
-		node.transform.position = new Vector3(0, 0, 10);
-		GameObject u = make("units", canvas.transform, true);
-		make("txt", u.transform, true).AddComponent<UnityEngine.UI.Text>();
-		units c = u.AddComponent<units>();
-		c.pop(5, node.transform, cam.GetComponent<Camera>(), canvas.GetComponent<Canvas>(), 0);
-		frames(1);
-		Assert.True(c != null);
-		Object.Destroy(node);
+		if (destroyed) Object.Destroy(node);
+		else node.SetActive(false);
 		frames(2);
 		Assert.True(c == null);
 	}

@@ -49,13 +49,7 @@ public class CardsTests : RunnerScene
 
 		// The finger leaves the strip upwards while it drags, and lifts there.
 		GameObject.Find("CARDS").GetComponent<cards_shop>().camera.transform.position = new Vector3(0.2f, 0, -2);
-		Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
-		Input.mouse_buttons[0] = true;
-		frames(1);
-		Input.mousePosition += new Vector3(-0.06f * Screen.width, 0.4f * Screen.height, 0);
-		frames(1);
-		Input.mouse_buttons[0] = false;
-		frames(5);
+		drag(-0.06f, 0.4f);
 		Assert.NotNull(GameObject.Find("CARDS/_man_/object/face"));
 	}
 

@@ -33,6 +33,19 @@ public class MapTests : TrackScene
 		return b.transform;
 	}
 
+	/// <summary>Starts a Collect quest of 3 on the area's track, up to the run.</summary>
+	void start_collect_quest()
+	{
+		quest.type = QuestType.Collect;
+		quest.action_count = 3;
+		area.patterns.side_quests_map = area.patterns.runner_map;
+		Host.start();
+		frames(5);
+		open_quest();
+		map_screen.button_click(new[] { 1000, 0 });
+		while (run.get_state() != GameState.Play) frames(1);
+	}
+
 	void open_map()
 	{
 		game.SendMessage("button_click", new[] { (int)GameState.Map, 0 });
@@ -79,16 +92,9 @@ public class MapTests : TrackScene
 	[Fact]
 	public void a_collect_quest_run_picks_up_the_quest_collectibles_of_the_map_markers_and_ends_done_with_its_prize()
 	{
-		quest.type = QuestType.Collect;
-		quest.action_count = 3;
-		area.patterns.side_quests_map = area.patterns.runner_map;
-		Host.start();
-		frames(5);
-		open_quest();
-		map_screen.button_click(new[] { 1000, 0 });
+		start_collect_quest();
 		int coins = gd.plr_data.coins;
 		// The markers' bonuses wait on the left lane.
-		while (run.get_state() != GameState.Play) frames(1);
 		Input.keys_down.Add(KeyCode.LeftArrow);
 		for (int i = 0; i < 600 && run.get_state() != GameState.Map; i++) frames(1);
 		Assert.Equal(3, gd.quest_count);
@@ -136,14 +142,7 @@ public class MapTests : TrackScene
 	[Fact]
 	public void space_in_a_quest_run_completes_the_quest_only_with_cheats_on()
 	{
-		quest.type = QuestType.Collect;
-		quest.action_count = 3;
-		area.patterns.side_quests_map = area.patterns.runner_map;
-		Host.start();
-		frames(5);
-		open_quest();
-		map_screen.button_click(new[] { 1000, 0 });
-		while (run.get_state() != GameState.Play) frames(1);
+		start_collect_quest();
 		Input.keys_down.Add(KeyCode.Space);
 		frames(1);
 		Assert.Equal(0, gd.quest_count);

@@ -141,13 +141,13 @@ public abstract class RunnerScene : Scene
 
 	protected GameObject prefab(string name) { return make(name, prefabs); }
 
-	/// <summary>A finger drags sideways by dx of the screen's width.</summary>
-	protected static void drag(float dx)
+	/// <summary>A finger drags sideways by dx of the screen's width, and up by dy of its height.</summary>
+	protected static void drag(float dx, float dy = 0)
 	{
 		Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 		Input.mouse_buttons[0] = true;
 		frames(1);
-		Input.mousePosition += new Vector3(dx * Screen.width, 0, 0);
+		Input.mousePosition += new Vector3(dx * Screen.width, dy * Screen.height, 0);
 		frames(1);
 		Input.mouse_buttons[0] = false;
 		frames(5);

@@ -90,13 +90,7 @@ public class ShopTests : RunnerScene
 
 		// The finger leaves the row upwards while it drags, and lifts there.
 		shop_item panel = GameObject.Find("SHOP/canvas/prefab_shop_item(Clone)").GetComponent<shop_item>();
-		Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
-		Input.mouse_buttons[0] = true;
-		frames(1);
-		Input.mousePosition += new Vector3(-0.06f * Screen.width, 0.4f * Screen.height, 0);
-		frames(1);
-		Input.mouse_buttons[0] = false;
-		frames(5);
+		drag(-0.06f, 0.4f);
 		Assert.Equal(1, panel._id);
 	}
 
