@@ -1088,7 +1088,7 @@ public partial class runner : MonoBehaviour {
 				chosen = (int) _gamedata.get_current_area_descriptor().rare_collectible;
 			}else{
 				// If every collectible is rare, count is 0 and the index lookup fails.
-				int index = (int) Mathf.FloorToInt(termo/ (1.0f/count));
+				int index = Mathf.FloorToInt(termo/ (1.0f/count));
 				chosen = pc[index];
 			}
 		}

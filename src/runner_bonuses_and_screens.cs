@@ -43,7 +43,7 @@ public partial class runner : MonoBehaviour {
 			param[1] = _gamedata.get_leaderboard_id(0);
 			// The leaderboard gets the score rounded down to a whole number as text. param[3] is
 			// left null.
-			param[2] = Mathf.FloorToInt((float)_gamedata.temp_score).ToString();
+			param[2] = Mathf.FloorToInt(_gamedata.temp_score).ToString();
 			
 			BroadcastMessage("submit_score", param);
 			

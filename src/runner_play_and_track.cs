@@ -91,7 +91,7 @@ public partial class runner : MonoBehaviour {
 			}
 		}
 		
-		if(  (int)state == (int)GameState.Play )
+		if(  state == GameState.Play )
 		{
 			if( get_pause_time() <= 0f )
 			{

@@ -271,16 +271,16 @@ public partial class runner : MonoBehaviour
 		//hide current tutorial message
 		for (int i = 0; i < tutorials.Length; i++)
 		{
-			if ((bool)tutorials[i])
+			if (tutorials[i])
 			{
 				tutorials[i].gameObject.SetActive(false);
 			}
 		}
 		shield_on = 0;
 		//spawn runner
-		Transform man = (Transform)plr.FindChild("_man_");
+		Transform man = plr.FindChild("_man_");
 		// Removes the previous run's character before a new one is built under plr.
-		if ((bool)man) Destroy(man.gameObject);
+		if (man) Destroy(man.gameObject);
 
 		//clear weapon and shield for this life
 		plr_run.tutorial_ammos = 1;
@@ -384,7 +384,7 @@ public partial class runner : MonoBehaviour
 		// On resume, z start and meters come from the end of the pattern before the player's one;
 		// at offset 0 both are zero.
 		if (area_patterns_player_offset > 0)
-			area_patterns_player_offset_zstart = (float)(area_patterns[area_patterns_player_offset - 1].zlim);
+			area_patterns_player_offset_zstart = area_patterns[area_patterns_player_offset - 1].zlim;
 		UnityEngine.Debug.Log("area plr z start " + area_patterns_player_offset_zstart);
 		//save meters memory
 		if (area_patterns_player_offset > 0)

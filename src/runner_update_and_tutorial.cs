@@ -814,8 +814,8 @@ public partial class runner : MonoBehaviour{
             angle += 0.5f;
             // The curve limits are stored as ten-thousandths: factor bends the track sideways,
             // angle vertically.
-            curve_target.x = area.curve.min.x / 10000.0f + factor * ((float)area.curve.max.x / 10000.0f - (float)area.curve.min.x / 10000.0f);
-            curve_target.y = area.curve.min.y / 10000.0f + angle * ((float)area.curve.max.y / 10000.0f - (float)area.curve.min.y / 10000.0f);
+            curve_target.x = area.curve.min.x / 10000.0f + factor * (area.curve.max.x / 10000.0f - area.curve.min.x / 10000.0f);
+            curve_target.y = area.curve.min.y / 10000.0f + angle * (area.curve.max.y / 10000.0f - area.curve.min.y / 10000.0f);
             curve_world.x = curve_target.x;
             // curve_immediate snaps the vertical bend in a single frame and is cleared at once;
             // otherwise the vertical bend only moves during Play, easing over about 5 s.
