@@ -69,7 +69,7 @@ public partial class runner : MonoBehaviour
             ushort[] tls2 = tiles_map.get_tiles ();
             // Offset to the second tile layer, which holds the coin markers; the first layer at
             // offset 0 holds the solid tiles checked below.
-            int mid = 1 * tiles_map.tilemapWidth * tiles_map.tilemapHeight;
+            int mid = tiles_map.tilemapWidth * tiles_map.tilemapHeight;
             for (int x = 0; x < 60; x++) {
                 int y, p;
                 int xp, yp;

@@ -203,7 +203,7 @@ public partial class runner : MonoBehaviour {
 		
 		ushort[] map = tiles_map.get_tiles ();
 		
-		int	offset = 1 * tiles_map.tilemapWidth * tiles_map.tilemapHeight;
+		int	offset = tiles_map.tilemapWidth * tiles_map.tilemapHeight;
 		
 		for (int row=0; row < 2; row++) {
 			for (int y=0; y < 3; y++) {
@@ -226,7 +226,7 @@ public partial class runner : MonoBehaviour {
 		
 		ushort[] map = tiles_map.get_tiles ();
 		
-		int	offset = 1 * tiles_map.tilemapWidth * tiles_map.tilemapHeight;
+		int	offset = tiles_map.tilemapWidth * tiles_map.tilemapHeight;
 		
 		for (int row=0; row < 2; row++) {
 			for (int y=0; y < 3; y++) {
@@ -278,7 +278,7 @@ public partial class runner : MonoBehaviour {
 		
 		ushort[] map = tiles_map.get_tiles ();
 		bool end_block = false;
-		int layer_size = 1 * tiles_map.tilemapWidth * tiles_map.tilemapHeight;
+		int layer_size = tiles_map.tilemapWidth * tiles_map.tilemapHeight;
 		area_descriptor area = _gamedata.get_current_area_descriptor();
 		
 		if (tiles_map_row == 0) {

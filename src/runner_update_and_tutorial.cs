@@ -344,7 +344,7 @@ public partial class runner : MonoBehaviour{
         if (tutorial_wait > 0.0f) {
             // tutorial_wait starts at 0.5 and falls at twice real time, so the popup fades in over
             // about 0.25 s: at 0.5 the angle is 1.57, sine is 1 and alpha is 0; at 0 alpha is 1.
-            float alpha = 1.0f - Mathf.Sin(tutorial_wait * 1.57f * 2.0f) * 1.0f;
+            float alpha = 1.0f - Mathf.Sin(tutorial_wait * 1.57f * 2.0f);
             tut_popup.transform.FindChild("Panel").gameObject.GetComponent<Image>().color = new Color(1, 1, 1, alpha);
             tutorial_wait -= Time.deltaTime * 2.0f;
             if (tutorial_wait <= 0.0f) {
