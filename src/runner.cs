@@ -371,7 +371,7 @@ public partial class runner : MonoBehaviour {
 	/// </summary>
 	public float get_checkpoint_factor(bool _real = false){
 		int offset = area_patterns_player_offset;
-		int catpt = offset;
+		int next_door = offset;
 		
 		float cur = 0.0f;
 		float dst = 0.0f;
@@ -395,17 +395,17 @@ public partial class runner : MonoBehaviour {
 				break;
 			}
 		}
-		// Finds the first door within 20 patterns ahead. If none is found, catpt stays at the
+		// Finds the first door within 20 patterns ahead. If none is found, next_door stays at the
 		// player's original offset, which can make the span zero or negative.
 		for(int i=0;i<20;i++){
 			if(area_patterns[offset+i].door){
-				catpt = offset + i;
+				next_door = offset + i;
 				break;
 			}
 		}
-		dst = area_patterns[catpt].meters;
+		dst = area_patterns[next_door].meters;
 		
-		offset = catpt - 1;
+		offset = next_door - 1;
 		
 		if(offset <= 0){
 			offset = 0;
@@ -1069,12 +1069,12 @@ public partial class runner : MonoBehaviour {
 	/// </summary>
 	private int choose_collectible(bool _forced){
 		int chosen = -1;
-		float termo = UnityEngine.Random.value;
+		float roll = UnityEngine.Random.value;
 		float chance = 1.0f/4.0f;
-		if(termo < chance || _forced){
+		if(roll < chance || _forced){
 			// Rescales the roll that passed to 0..1 so it can choose uniformly among the common
-			// entries. Example: count 4 and termo 0.6 give index 2.
-			termo = termo/chance;
+			// entries. Example: count 4 and roll 0.6 give index 2.
+			roll = roll/chance;
 			int[] pc = new int[bonus_prefabs.collectibles.Length];
 			int count = 0;
 			
@@ -1088,7 +1088,7 @@ public partial class runner : MonoBehaviour {
 				chosen = (int) _gamedata.get_current_area_descriptor().rare_collectible;
 			}else{
 				// If every collectible is rare, count is 0 and the index lookup fails.
-				int index = Mathf.FloorToInt(termo/ (1.0f/count));
+				int index = Mathf.FloorToInt(roll/ (1.0f/count));
 				chosen = pc[index];
 			}
 		}

@@ -22,12 +22,12 @@ public partial class runner : MonoBehaviour {
 			_gamedata.newrecord_score = 0;
 			_gamedata.newrecord_distance = 0;
 			
-			bool s1 = _gamedata.insert_score( "Me", (int)_gamedata.temp_score, 0, true, _gamedata.get_hiscores(0) );
+			bool accepted = _gamedata.insert_score( "Me", (int)_gamedata.temp_score, 0, true, _gamedata.get_hiscores(0) );
 			// Without the play service, a new record means the score was positive and the local
 			// hiscore table accepted it. With the play service, the score must beat the stored
 			// hi_score instead.
 			if (!_gamedata.playservice_connected) {
-				if (((int)_gamedata.temp_score > 0) && (s1)) {
+				if (((int)_gamedata.temp_score > 0) && (accepted)) {
 					newmax = true;
 					_gamedata.newrecord_score = (int)_gamedata.temp_score;
 				}

@@ -352,17 +352,17 @@ public partial class runner : MonoBehaviour
 		if (_gamedata.get_current_area_descriptor().area_type == AreaType.Boat)
 		{
 
-			Transform ridehorse = Instantiate(plr_run.prefab_boat, new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 1)) as Transform;
-			ridehorse.transform.SetParent(man.transform);
-			ridehorse.transform.localPosition = new Vector3(0, 0, 0);
-			ridehorse.transform.localRotation = new Quaternion(0, 0, 0, 1);
-			plr_run.attached_boat = ridehorse;
-			Animation horseanim = plr_run.attached_boat.GetComponent<Animation>();
-			if (horseanim != null)
+			Transform rideboat = Instantiate(plr_run.prefab_boat, new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 1)) as Transform;
+			rideboat.transform.SetParent(man.transform);
+			rideboat.transform.localPosition = new Vector3(0, 0, 0);
+			rideboat.transform.localRotation = new Quaternion(0, 0, 0, 1);
+			plr_run.attached_boat = rideboat;
+			Animation boatanim = plr_run.attached_boat.GetComponent<Animation>();
+			if (boatanim != null)
 			{
-				AnimationClip rcl = horseanim.GetClip("idle boat");
-				horseanim.Play(rcl.name, PlayMode.StopAll);
-				horseanim.wrapMode = rcl.wrapMode;
+				AnimationClip rcl = boatanim.GetClip("idle boat");
+				boatanim.Play(rcl.name, PlayMode.StopAll);
+				boatanim.wrapMode = rcl.wrapMode;
 			}
 		}
 

@@ -135,9 +135,9 @@ public partial class runner : MonoBehaviour{
         clear_level();
 
         main_camera.gameObject.SetActive(false);
-        Transform animator2 = plr.FindChild("_man_");
-        if (animator2) {
-            Destroy(animator2.gameObject);
+        Transform man = plr.FindChild("_man_");
+        if (man) {
+            Destroy(man.gameObject);
         }
         plr_shadow.gameObject.SetActive(false);
         close_all();
@@ -169,9 +169,9 @@ public partial class runner : MonoBehaviour{
 
     void start_scores() {
         clear_level();
-        Transform animator2 = plr.FindChild("_man_");
-        if (animator2) {
-            Destroy(animator2.gameObject);
+        Transform man = plr.FindChild("_man_");
+        if (man) {
+            Destroy(man.gameObject);
         }
 
         if (_gamedata.use_playservice && !_gamedata.playservice_connected) {
@@ -670,7 +670,7 @@ public partial class runner : MonoBehaviour{
             if (!audio_source.isPlaying) audio_source.Play();
             (audio_source).enabled = true;
         }
-        bool calc_insights = true;
+        bool flat_ambient = true;
 
         switch (state) {
 
@@ -680,7 +680,7 @@ public partial class runner : MonoBehaviour{
 
             case GameState.Play:
                 state_play();
-                calc_insights = false;
+                flat_ambient = false;
                 break;
 
             case GameState.Resurrect:
@@ -693,7 +693,7 @@ public partial class runner : MonoBehaviour{
 
             case GameState.Die:
                 state_die();
-                calc_insights = false;
+                flat_ambient = false;
                 break;
 
             case GameState.Scores:
@@ -710,12 +710,12 @@ public partial class runner : MonoBehaviour{
 
             case GameState.Pause:
                 state_pause();
-                calc_insights = false;
+                flat_ambient = false;
                 break;
 
             case GameState.Restart:
                 state_restart();
-                calc_insights = false;
+                flat_ambient = false;
                 break;
 
             case GameState.Hiscore:
@@ -728,17 +728,17 @@ public partial class runner : MonoBehaviour{
 
             case GameState.StartGame:
                 state_start_game();
-                calc_insights = false;
+                flat_ambient = false;
                 break;
 
             case GameState.ExitFrontend:
                 state_exit_frontend();
-                calc_insights = false;
+                flat_ambient = false;
                 break;
 
             case GameState.Tutorial:
                 state_tutorial();
-                calc_insights = false;
+                flat_ambient = false;
                 break;
 
             case GameState.Shop:
@@ -747,7 +747,7 @@ public partial class runner : MonoBehaviour{
 
             case GameState.ExitArea:
                 state_exit_area();
-                calc_insights = false;
+                flat_ambient = false;
                 break;
 
             case GameState.Map:
@@ -837,7 +837,7 @@ public partial class runner : MonoBehaviour{
         }
         // Menus and other screens without gameplay get flat white ambient and fog with no bend;
         // the gameplay states use the colours of the current area.
-        if (calc_insights) {
+        if (flat_ambient) {
             Shader.SetGlobalColor("amb_color", new Color(1, 1, 1, 1));
             Shader.SetGlobalColor("fog_color", new Color(1.0f, 1.0f, 1.0f, 1.0f));
             Shader.SetGlobalFloat("fog_factor", 1.0f);
