@@ -489,7 +489,7 @@ public partial class runner : MonoBehaviour {
 		// Results are where a connection to the play service is attempted, if it is in use and not
 		// yet connected.
 		if ((_gamedata.use_playservice) && (!_gamedata.playservice_connected)) {
-			base.gameObject.GetComponent<ad_play>().connect();
+			gameObject.GetComponent<ad_play>().connect();
 		}
 		
 		Transform table = results.transform.FindChild("score_table");

@@ -665,10 +665,10 @@ public partial class runner : MonoBehaviour{
         }
         if (_gamedata.sounds == 0) {
             if (audio_source.isPlaying) audio_source.Stop();
-            (audio_source).enabled = false;
+            audio_source.enabled = false;
         } else {
             if (!audio_source.isPlaying) audio_source.Play();
-            (audio_source).enabled = true;
+            audio_source.enabled = true;
         }
         bool flat_ambient = true;
 
