@@ -823,7 +823,7 @@ public class player_run : MonoBehaviour
 					}
 					if ((actions_mask & 16) != 0 && inactive_time <= 0  && !_game.is_flying() )
 					{
-						if (Input.GetKeyDown((KeyCode)306)) //left ctrl launch
+						if (Input.GetKeyDown(KeyCode.LeftControl)) //left ctrl launch
 						if( !_gamedata.tutorial_play || _game.get_state() == GameState.Tutorial && _game.get_tut_wait() <= 0)
 						{
 							_game.plr_action(2);
@@ -840,7 +840,7 @@ public class player_run : MonoBehaviour
                     }
 
 
-					if ((actions_mask & 32) != 0 && Input.GetKeyDown((KeyCode)308)) //left alt owl
+					if ((actions_mask & 32) != 0 && Input.GetKeyDown(KeyCode.LeftAlt)) //left alt owl
 						if( !_gamedata.tutorial_play || _game.get_state() == GameState.Tutorial && _game.get_tut_wait() <= 0)
 					{
 						_game.plr_action(9);
@@ -967,30 +967,30 @@ public class player_run : MonoBehaviour
 
 					if ((actions_mask & 1) != 0)
 					{
-						if (Input.GetKeyDown((KeyCode)276))
+						if (Input.GetKeyDown(KeyCode.LeftArrow))
 						{
 							go_left();
 						}
 						else
-						if (Input.GetKeyDown((KeyCode)275))
+						if (Input.GetKeyDown(KeyCode.RightArrow))
 						{
 							go_right();
 						}
 					}
 					if (!_game.is_flying())
 					{
-						if ((actions_mask & 12) != 0 && Input.GetKeyDown((KeyCode)273))
+						if ((actions_mask & 12) != 0 && Input.GetKeyDown(KeyCode.UpArrow))
 						{
 							go_jump();
 						}
-						if ((actions_mask & 2) != 0 && Input.GetKeyDown((KeyCode)274))
+						if ((actions_mask & 2) != 0 && Input.GetKeyDown(KeyCode.DownArrow))
 						{
 							go_dash();
 						}
 
 					} 
 					else
-					if ( Input.GetKeyDown((KeyCode)274))
+					if ( Input.GetKeyDown(KeyCode.DownArrow))
 					{
 						if( _game.get_carpet_on() > 0) {
 							_game.force_end_carpet();
