@@ -465,7 +465,7 @@ public class hud_run : MonoBehaviour
 				panel_owl_btn.working = false;
 			}
 			if(!_game.get_player_run().get_over_moving_platform()) {
-			if(_gamedata.wear_shield || _gamedata.spawn_area.area_type != 0 || _game.get_shield_on() > 0) {
+			if(_gamedata.wear_shield || _gamedata.spawn_area.area_type != AreaType.Normal || _game.get_shield_on() > 0) {
 				if(!_game.is_flying()	&& (_game.get_state() == GameState.Play || _game.get_state() == GameState.Tutorial) && ((_game.get_player_run().get_actions_mask() & (1 << 6)) != 0)) {
 					panel_shield_icn.sprite = shield_icns[0];						
 					panel_shield_btn.working = true;

@@ -371,7 +371,7 @@ public class run_object : MonoBehaviour
 				{
 					_game.activate_matrix_effect();
 				}
-				if(_gamedata.quest!=null && (int)_gamedata.quest.type==0 && type!=30)
+				if(_gamedata.quest!=null && _gamedata.quest.type==QuestType.Kill && type!=30)
 				{
 					_gamedata.quest_count++;
 				}
