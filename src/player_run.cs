@@ -879,8 +879,8 @@ public class player_run : MonoBehaviour
 								// wide at 432 dpi is 2.5 in, or 6.35 cm; a 216 px swipe is 0.2 of
 								// that, about 1.27 cm. That value is compared against the cm
 								// thresholds.
-								nswp.x /= (float)Screen.width;
-								nswp.y /= (float)Screen.height;
+								nswp.x /= Screen.width;
+								nswp.y /= Screen.height;
 								// Some platforms report a DPI of 0. Dividing by it would give
 								// infinity, so in that case the screen-fraction thresholds are
 								// used instead.

@@ -999,8 +999,8 @@ public class run_object : MonoBehaviour
 					{
 						if(astate.clip==active_clip)
 						{
-							 float t=(float)astate.time;
-							 float l=(float)astate.length;
+							 float t=astate.time;
+							 float l=astate.length;
 							 // Switches to the loop once the active clip has played to its end.
 							 // Bosses become hittable only from this point.
 							 if(t>=l)
@@ -1026,8 +1026,8 @@ public class run_object : MonoBehaviour
 				{
 					if(astate.clip==active_clip)
 					{
-						 float t=(float)astate.time;
-						 float l=(float)astate.length;
+						 float t=astate.time;
+						 float l=astate.length;
 						 if(t>=l)
 						 {
 							anim.Play(loop_clip.name);
