@@ -400,8 +400,8 @@ public class player_run : MonoBehaviour
 			{
 				Vector3 pos = transform.position;
 				pos.z += 1;
-				Transform nmaps = Instantiate(prefab_dust, pos,
-				Quaternion.Euler(0, 0, 0)) as Transform;
+				Instantiate(prefab_dust, pos,
+				Quaternion.Euler(0, 0, 0));
 
 			}
 			Destroy( sand.gameObject);
@@ -417,8 +417,8 @@ public class player_run : MonoBehaviour
 			{
 				Vector3 pos = transform.position;
 				pos.z += 1;
-				Transform nmaps = Instantiate(prefab_dust, pos,
-				Quaternion.Euler(0, 0, 0)) as Transform;
+				Instantiate(prefab_dust, pos,
+				Quaternion.Euler(0, 0, 0));
 
 			}
 			Destroy( sand.gameObject);
@@ -1745,8 +1745,8 @@ public class player_run : MonoBehaviour
 							if (prefab_dust != null) {
 		Vector3 pos2 = transform.position;
 		pos2.z += 1;
-		Transform nmaps  = Instantiate( prefab_dust, pos2,
-		                               Quaternion.Euler(0, 0, 0)) as Transform;
+		Instantiate( prefab_dust, pos2,
+		                               Quaternion.Euler(0, 0, 0));
 							}
 						}
 					}
@@ -1979,8 +1979,8 @@ public class player_run : MonoBehaviour
 							if (prefab_dust != null) {
 								Vector3 pos2 = hit.point;
 								pos2.z += 1;
-								Transform nmaps = Instantiate(prefab_dust, pos2,
-								                              Quaternion.Euler(0, 0, 0)) as Transform;
+								Instantiate(prefab_dust, pos2,
+								                              Quaternion.Euler(0, 0, 0));
 
 							}
 							go_pull_back();

@@ -391,7 +391,7 @@ public class run_object : MonoBehaviour
 				}
 				if(prefab_killed!=null)
 				{
-					Transform t=Instantiate(prefab_killed,pos,prefab_killed.rotation) as Transform;
+					Instantiate(prefab_killed,pos,prefab_killed.rotation);
 				}
 				if(release_collectible || force_collectible)
 				{
@@ -576,7 +576,7 @@ public class run_object : MonoBehaviour
 			if(anim && idle_clip!=null)
 			{
 				anim_done=false;
-				bool b=anim.Play(idle_clip.name);
+				anim.Play(idle_clip.name);
 				anim.wrapMode=idle_clip.wrapMode;
 				frame_speed=get_final_anim_speed()*anim_speed;
 				foreach(AnimationState astate in anim)
@@ -803,8 +803,7 @@ public class run_object : MonoBehaviour
 		
 		if(type==40 || type==41)
 		{
-			Vector3 _a=_pos;
-			transform.localPosition=_a;			
+			transform.localPosition=_pos;			
 		}
 					
 		// Position is written only for objects that move, are being collected, fly, are coins or
