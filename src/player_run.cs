@@ -253,10 +253,10 @@ public class player_run : MonoBehaviour
 					double_jumped = true;
 					_gamedata.consume_wings();
 					animator.Play( "BootJump",-1,0);
-					Transform nmaps  = Instantiate( prefab_plumes, new Vector3( 0,0,0), Quaternion.Euler(0,180,0)) as Transform;
-					nmaps.transform.parent = transform;
-					nmaps.transform.localPosition = attached_wings.transform.localPosition;
-					nmaps.transform.localRotation = prefab_plumes.localRotation;
+					Transform plumes  = Instantiate( prefab_plumes, new Vector3( 0,0,0), Quaternion.Euler(0,180,0)) as Transform;
+					plumes.transform.parent = transform;
+					plumes.transform.localPosition = attached_wings.transform.localPosition;
+					plumes.transform.localRotation = prefab_plumes.localRotation;
 				}
 				else 
 				{
@@ -393,8 +393,8 @@ public class player_run : MonoBehaviour
 
 	void remove_carpet()
 	{
-		var sand = transform.FindChild("carpet");
-		if ( sand != null)
+		var carpet = transform.FindChild("carpet");
+		if ( carpet != null)
 		{
 			if (prefab_dust != null)
 			{
@@ -404,14 +404,14 @@ public class player_run : MonoBehaviour
 				Quaternion.Euler(0, 0, 0));
 
 			}
-			Destroy( sand.gameObject);
+			Destroy( carpet.gameObject);
 		}
 	}
 
 	void remove_owl()
 	{
-		var sand = transform.FindChild("owl");
-		if ( sand != null)
+		var owl = transform.FindChild("owl");
+		if ( owl != null)
 		{
 			if (prefab_dust != null)
 			{
@@ -421,7 +421,7 @@ public class player_run : MonoBehaviour
 				Quaternion.Euler(0, 0, 0));
 
 			}
-			Destroy( sand.gameObject);
+			Destroy( owl.gameObject);
 		}
 	}
 
@@ -1331,14 +1331,14 @@ public class player_run : MonoBehaviour
 		var pos = transform.localPosition;
 		pos.y += 0.25f;
 
-		Transform nmaps = Instantiate( parms.gameObject.GetComponent<arthur_shop_items>().weapons[_gamedata.plr_data.current_weapon], pos, new Quaternion(0,0,0,1)) as Transform;
+		Transform thrown = Instantiate( parms.gameObject.GetComponent<arthur_shop_items>().weapons[_gamedata.plr_data.current_weapon], pos, new Quaternion(0,0,0,1)) as Transform;
 		// The thrown weapon ignores the player's colliders, including those on its children, so it
 		// does not hit the thrower when it appears.
-		physics_ignore_collision( nmaps);
-		var sword = nmaps.gameObject.GetComponent<arthur_weapon>();
+		physics_ignore_collision( thrown);
+		var sword = thrown.gameObject.GetComponent<arthur_weapon>();
 		sword.enabled = true;
 		sword.set_game_speed( parms.ground_speed * _game.get_speed());
-		var swd_anim = nmaps.gameObject.GetComponent<Animation>();
+		var swd_anim = thrown.gameObject.GetComponent<Animation>();
 		sword.play_anim("thrown");
 		// The held sword is hidden, and Update shows it again after 0.25 s if ammo is left. If the
 		// last ammo was used, it is destroyed below.
@@ -1380,13 +1380,13 @@ public class player_run : MonoBehaviour
 		{
 			if( free || _game.consume_carpet())
 			{
-				Transform nmaps = Instantiate( _game.prefab_carpet, 
+				Transform carpet = Instantiate( _game.prefab_carpet, 
 					new Vector3( 0,0,0), new Quaternion(0,0,0,1)) as Transform;
-				nmaps.transform.parent = transform;
-				nmaps.transform.localPosition = new Vector3( 0,0,0);
-				nmaps.transform.localRotation = new Quaternion(0,0,0,1);
-				nmaps.gameObject.GetComponent<Animation>().Play("carpet");
-				nmaps.gameObject.name = "carpet";
+				carpet.transform.parent = transform;
+				carpet.transform.localPosition = new Vector3( 0,0,0);
+				carpet.transform.localRotation = new Quaternion(0,0,0,1);
+				carpet.gameObject.GetComponent<Animation>().Play("carpet");
+				carpet.gameObject.name = "carpet";
 				// Carpet and owl clear any jump or buffered input and block other actions for 0.25
 				// s, so the pressed button does not also trigger something else.
 				man = transform.FindChild("_man_");
@@ -1410,13 +1410,13 @@ public class player_run : MonoBehaviour
 			var nw = parms.gameObject.GetComponent<arthur_shop_items>().owls[_gamedata.plr_data.current_owl];
 			if (_game.consume_owl(nw.gameObject.GetComponent<arthur_owl>().duration_time))
 			{
-				Transform nmaps = Instantiate(nw, 
+				Transform owl = Instantiate(nw, 
 					new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 1)) as Transform;
-				nmaps.transform.parent = transform;
-				nmaps.transform.localPosition = new Vector3(0, 0, 0);
-				nmaps.transform.localRotation = Quaternion.Euler(0,0,0);
-				nmaps.gameObject.GetComponent<Animation>().Play("owl");
-				nmaps.gameObject.name = "owl";
+				owl.transform.parent = transform;
+				owl.transform.localPosition = new Vector3(0, 0, 0);
+				owl.transform.localRotation = Quaternion.Euler(0,0,0);
+				owl.gameObject.GetComponent<Animation>().Play("owl");
+				owl.gameObject.name = "owl";
 				animator.Play("Owl", -1, 0);
 				jump_time = 0;
 				rope_jump = false;
@@ -1579,16 +1579,16 @@ public class player_run : MonoBehaviour
             var arthur_n = arthur_c.naked;
         man = GameObject.Instantiate(arthur_n, new Vector3(0, 0, 0), Quaternion.Euler(0, 180, 0)) as Transform;
 
-		Transform nmaps = Instantiate(prefab_loose_armour, new Vector3(0, 0, 0), Quaternion.Euler(0, 180, 0)) as Transform;
-		nmaps.transform.parent = man;
-		nmaps.transform.localPosition = new Vector3(0, 0, 0);
-		nmaps.transform.localRotation = prefab_loose_armour.localRotation;
+		Transform loose_armour = Instantiate(prefab_loose_armour, new Vector3(0, 0, 0), Quaternion.Euler(0, 180, 0)) as Transform;
+		loose_armour.transform.parent = man;
+		loose_armour.transform.localPosition = new Vector3(0, 0, 0);
+		loose_armour.transform.localRotation = prefab_loose_armour.localRotation;
 		if (_gamedata.temp_coins > 0)
 		{
-			Transform nmaps2 = Instantiate(prefab_loose_coins, new Vector3(0, 0, 0), Quaternion.Euler(0, 180, 0)) as Transform;
-			nmaps2.transform.parent = man;
-			nmaps2.transform.localPosition = new Vector3(0, 0, 0);
-			nmaps2.transform.localRotation = prefab_loose_coins.localRotation;
+			Transform loose_coins = Instantiate(prefab_loose_coins, new Vector3(0, 0, 0), Quaternion.Euler(0, 180, 0)) as Transform;
+			loose_coins.transform.parent = man;
+			loose_coins.transform.localPosition = new Vector3(0, 0, 0);
+			loose_coins.transform.localRotation = prefab_loose_coins.localRotation;
 		}
 		// This takes away the same quarter (rounded down) that was shown on the HUD, so 10 coins
 		// become 8. A count of 1 to 3 loses nothing because floor(n*0.25) is 0.
@@ -1621,11 +1621,11 @@ public class player_run : MonoBehaviour
 
 		if (_gamedata.spawn_area.area_type == AreaType.Boat)
 		{
-			Transform horse = Instantiate(prefab_boat, new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 1)) as Transform;
-			horse.transform.SetParent(man.transform);
-			horse.transform.localPosition = new Vector3(0, 0, 0);
-			horse.transform.localRotation = new Quaternion(0, 0, 0, 1);
-			attached_boat = horse;
+			Transform boat = Instantiate(prefab_boat, new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 1)) as Transform;
+			boat.transform.SetParent(man.transform);
+			boat.transform.localPosition = new Vector3(0, 0, 0);
+			boat.transform.localRotation = new Quaternion(0, 0, 0, 1);
+			attached_boat = boat;
 
 			var anim = attached_boat.GetComponent<Animation>();
 			if (anim != null)
