@@ -1086,9 +1086,9 @@ public class player_run : MonoBehaviour
 								var anim = attached_horse.GetComponent<Animation>();
 								if (anim != null)
 								{
-									var jump_state = anim.GetClip("idle horse_copy");
-									anim.Play(jump_state.name, PlayMode.StopSameLayer);
-									anim.wrapMode = jump_state.wrapMode;
+									var idle_state = anim.GetClip("idle horse_copy");
+									anim.Play(idle_state.name, PlayMode.StopSameLayer);
+									anim.wrapMode = idle_state.wrapMode;
 								}
 							}
 							if (attached_boat != null)
@@ -1096,9 +1096,9 @@ public class player_run : MonoBehaviour
 								var anim = attached_boat.GetComponent<Animation>();
 								if (anim != null)
 								{
-									var jump_state = anim.GetClip("idle boat");
-									anim.Play(jump_state.name, PlayMode.StopSameLayer);
-									anim.wrapMode = jump_state.wrapMode;
+									var idle_state = anim.GetClip("idle boat");
+									anim.Play(idle_state.name, PlayMode.StopSameLayer);
+									anim.wrapMode = idle_state.wrapMode;
 								}
 							}
 						}else if( left_ground )
@@ -1268,9 +1268,9 @@ public class player_run : MonoBehaviour
 						var anim =  attached_horse.GetComponent<Animation>();
 						if (anim != null)
 						{
-							var jump_state = anim.GetClip("idle horse_copy");
-							anim.Play(jump_state.name, PlayMode.StopSameLayer);
-							anim.wrapMode = jump_state.wrapMode;
+							var idle_state = anim.GetClip("idle horse_copy");
+							anim.Play(idle_state.name, PlayMode.StopSameLayer);
+							anim.wrapMode = idle_state.wrapMode;
 						}
 					}
 					if (attached_boat != null)
@@ -1278,9 +1278,9 @@ public class player_run : MonoBehaviour
 						var anim = attached_boat.GetComponent<Animation>();
 						if (anim != null)
 						{
-							var jump_state = anim.GetClip("idle boat");
-							anim.Play(jump_state.name, PlayMode.StopSameLayer);
-							anim.wrapMode = jump_state.wrapMode;
+							var idle_state = anim.GetClip("idle boat");
+							anim.Play(idle_state.name, PlayMode.StopSameLayer);
+							anim.wrapMode = idle_state.wrapMode;
 						}
 					}
 				}
@@ -1427,9 +1427,9 @@ public class player_run : MonoBehaviour
 					var anim = attached_horse.GetComponent<Animation>();
 					if (anim != null)
 					{
-						var dash_state = anim.GetClip("owl");
-						anim.Play(dash_state.name, PlayMode.StopSameLayer);
-						anim.wrapMode = dash_state.wrapMode;
+						var owl_state = anim.GetClip("owl");
+						anim.Play(owl_state.name, PlayMode.StopSameLayer);
+						anim.wrapMode = owl_state.wrapMode;
 					}
 				}
 			}
@@ -1610,9 +1610,9 @@ public class player_run : MonoBehaviour
 			var anim = attached_horse.GetComponent<Animation>();
 			if (anim != null)
 			{
-				var jump_state = anim.GetClip("idle horse_copy");
-				anim.Play(jump_state.name, PlayMode.StopSameLayer);
-				anim.wrapMode = jump_state.wrapMode;
+				var idle_state = anim.GetClip("idle horse_copy");
+				anim.Play(idle_state.name, PlayMode.StopSameLayer);
+				anim.wrapMode = idle_state.wrapMode;
 
 				var dash_state = anim.GetClip("dash horse");
 				ht_horse_dash = Animator.StringToHash("dash horse");
@@ -1630,9 +1630,9 @@ public class player_run : MonoBehaviour
 			var anim = attached_boat.GetComponent<Animation>();
 			if (anim != null)
 			{
-				var jump_state = anim.GetClip("idle boat");
-				anim.Play(jump_state.name, PlayMode.StopSameLayer);
-				anim.wrapMode = jump_state.wrapMode;
+				var idle_state = anim.GetClip("idle boat");
+				anim.Play(idle_state.name, PlayMode.StopSameLayer);
+				anim.wrapMode = idle_state.wrapMode;
 			}
 		}
 
@@ -2269,9 +2269,9 @@ public class player_run : MonoBehaviour
 				var anim = attached_horse.GetComponent<Animation>();
 				if (anim != null)
 				{
-					var jump_state = anim.GetClip("idle horse_copy");
-					anim.Play(jump_state.name, PlayMode.StopSameLayer);
-					anim.wrapMode = jump_state.wrapMode;
+					var idle_state = anim.GetClip("idle horse_copy");
+					anim.Play(idle_state.name, PlayMode.StopSameLayer);
+					anim.wrapMode = idle_state.wrapMode;
 				}
 			}
 		}
