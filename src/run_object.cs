@@ -1102,8 +1102,8 @@ public class run_object : MonoBehaviour
 				{
 					continue;
 				}
-				arthur_weapon armor=hit.transform.gameObject.GetComponent<arthur_weapon>();
-				if(armor!=null)
+				arthur_weapon weapon=hit.transform.gameObject.GetComponent<arthur_weapon>();
+				if(weapon!=null)
 				{
 					continue;
 				}
