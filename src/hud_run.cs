@@ -358,7 +358,7 @@ public class hud_run : MonoBehaviour
 		hr.anchoredPosition = new Vector2(0, 300 * checkpoint_factor); 
 		checkpoint.gameObject.GetComponent<RawImage>().uvRect = new Rect(0,0.5f - checkpoint_factor/2f, 1, 0.5f);
 				
-		// Hidden outside Race and Die, in boss areas and while a tutorial is playing.
+		// Hidden outside Play and Die, in boss areas and while a tutorial is playing.
 		if((_game.get_state() != GameState.Play && _game.get_state() != GameState.Die) || _gamedata.spawn_area.boss_area || _gamedata.tutorial_play) {
 			checkpoint.gameObject.SetActive(false);
 			
