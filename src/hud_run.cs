@@ -358,7 +358,7 @@ public class hud_run : MonoBehaviour
 		hr.anchoredPosition = new Vector2(0, 300 * checkpoint_factor); 
 		checkpoint.gameObject.GetComponent<RawImage>().uvRect = new Rect(0,0.5f - checkpoint_factor/2f, 1, 0.5f);
 				
-		// Hidden outside Race and Die, in boss areas and while a tutorial is playing.
+		// Hidden outside Play and Die, in boss areas and while a tutorial is playing.
 		if((_game.get_state() != GameState.Play && _game.get_state() != GameState.Die) || _gamedata.spawn_area.boss_area || _gamedata.tutorial_play) {
 			checkpoint.gameObject.SetActive(false);
 			
@@ -465,7 +465,7 @@ public class hud_run : MonoBehaviour
 				panel_owl_btn.working = false;
 			}
 			if(!_game.get_player_run().get_over_moving_platform()) {
-			if(_gamedata.wear_shield || _gamedata.spawn_area.area_type != 0 || _game.get_shield_on() > 0) {
+			if(_gamedata.wear_shield || _gamedata.spawn_area.area_type != AreaType.Normal || _game.get_shield_on() > 0) {
 				if(!_game.is_flying()	&& (_game.get_state() == GameState.Play || _game.get_state() == GameState.Tutorial) && ((_game.get_player_run().get_actions_mask() & (1 << 6)) != 0)) {
 					panel_shield_icn.sprite = shield_icns[0];						
 					panel_shield_btn.working = true;

@@ -371,7 +371,7 @@ public class run_object : MonoBehaviour
 				{
 					_game.activate_matrix_effect();
 				}
-				if(_gamedata.quest!=null && (int)_gamedata.quest.type==0 && type!=30)
+				if(_gamedata.quest!=null && _gamedata.quest.type==QuestType.Kill && type!=30)
 				{
 					_gamedata.quest_count++;
 				}
@@ -391,7 +391,7 @@ public class run_object : MonoBehaviour
 				}
 				if(prefab_killed!=null)
 				{
-					Transform t=Instantiate(prefab_killed,pos,prefab_killed.rotation) as Transform;
+					Instantiate(prefab_killed,pos,prefab_killed.rotation);
 				}
 				if(release_collectible || force_collectible)
 				{
@@ -576,7 +576,7 @@ public class run_object : MonoBehaviour
 			if(anim && idle_clip!=null)
 			{
 				anim_done=false;
-				bool b=anim.Play(idle_clip.name);
+				anim.Play(idle_clip.name);
 				anim.wrapMode=idle_clip.wrapMode;
 				frame_speed=get_final_anim_speed()*anim_speed;
 				foreach(AnimationState astate in anim)
@@ -803,8 +803,7 @@ public class run_object : MonoBehaviour
 		
 		if(type==40 || type==41)
 		{
-			Vector3 _a=_pos;
-			transform.localPosition=_a;			
+			transform.localPosition=_pos;			
 		}
 					
 		// Position is written only for objects that move, are being collected, fly, are coins or
@@ -999,8 +998,8 @@ public class run_object : MonoBehaviour
 					{
 						if(astate.clip==active_clip)
 						{
-							 float t=(float)astate.time;
-							 float l=(float)astate.length;
+							 float t=astate.time;
+							 float l=astate.length;
 							 // Switches to the loop once the active clip has played to its end.
 							 // Bosses become hittable only from this point.
 							 if(t>=l)
@@ -1026,8 +1025,8 @@ public class run_object : MonoBehaviour
 				{
 					if(astate.clip==active_clip)
 					{
-						 float t=(float)astate.time;
-						 float l=(float)astate.length;
+						 float t=astate.time;
+						 float l=astate.length;
 						 if(t>=l)
 						 {
 							anim.Play(loop_clip.name);
@@ -1103,8 +1102,8 @@ public class run_object : MonoBehaviour
 				{
 					continue;
 				}
-				arthur_weapon armor=hit.transform.gameObject.GetComponent<arthur_weapon>();
-				if(armor!=null)
+				arthur_weapon weapon=hit.transform.gameObject.GetComponent<arthur_weapon>();
+				if(weapon!=null)
 				{
 					continue;
 				}
