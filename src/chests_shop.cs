@@ -57,10 +57,10 @@ public class chests_shop : MonoBehaviour
 	/// prefab_chest, and any other value uses prefab_prize[_prize_mode-1]. Start must run first,
 	/// because it allocates time_close, obj_units, obj_bonus and bdata.
 	/// </summary>
-	public void init(int cnt, bool smo, int _prize_mode = 0)
+	public void init(int cnt, bool _single_mode, int _prize_mode = 0)
 	{
 		single_counter = cnt;
-		single_mode = smo;
+		single_mode = _single_mode;
 		prize_mode = _prize_mode;
 	
 		_gamedata = game_data.Instance ();
@@ -371,11 +371,11 @@ public class chests_shop : MonoBehaviour
 									gameObject.GetComponent<AudioSource>().PlayOneShot(sound_open);
 
 									Transform obj = Instantiate(prefab_bonus_container, pos, new Quaternion(0,0,0,1)) as Transform;
-									Transform coco = Instantiate(prefab, pos, new Quaternion(0,0,0,1)) as Transform;
-									coco.transform.parent = obj;
+									Transform bonus_item = Instantiate(prefab, pos, new Quaternion(0,0,0,1)) as Transform;
+									bonus_item.transform.parent = obj;
 									
-									coco.gameObject.GetComponent<arthur_bonus>().units = bdata[n].units;
-									coco.gameObject.GetComponent<arthur_bonus>().set_prize( true, !chest_opened );
+									bonus_item.gameObject.GetComponent<arthur_bonus>().units = bdata[n].units;
+									bonus_item.gameObject.GetComponent<arthur_bonus>().set_prize( true, !chest_opened );
 									
 									// Parenting to the chest first sets the position in the
 									// chest's local space. The object is then moved under the shop
@@ -396,19 +396,19 @@ public class chests_shop : MonoBehaviour
 									// file has to enable it before "deploy_me" can be tapped.
 									sphere.enabled = false; 
 									
-									coco.gameObject.GetComponent<arthur_bonus>().attached_units = null;
+									bonus_item.gameObject.GetComponent<arthur_bonus>().attached_units = null;
 									
-									Transform orc = Instantiate (prefab_units, new Vector3(0, 0, 0), new Quaternion (0, 0, 0, 1)) as Transform;	
-									orc.gameObject.GetComponent<units>().pop (bdata[n].units, obj, camera, canvas.gameObject.GetComponent<Canvas>(), -0.075f);
-									orc.gameObject.GetComponent<units>().offset2d = new Vector2(0, 0);
-									orc.SetParent ( canvas );
-									orc.transform.localScale = new Vector3 (1, 1, 1);
-									orc.gameObject.SetActive(false);
+									Transform units_obj = Instantiate (prefab_units, new Vector3(0, 0, 0), new Quaternion (0, 0, 0, 1)) as Transform;	
+									units_obj.gameObject.GetComponent<units>().pop (bdata[n].units, obj, camera, canvas.gameObject.GetComponent<Canvas>(), -0.075f);
+									units_obj.gameObject.GetComponent<units>().offset2d = new Vector2(0, 0);
+									units_obj.SetParent ( canvas );
+									units_obj.transform.localScale = new Vector3 (1, 1, 1);
+									units_obj.gameObject.SetActive(false);
 									
-									obj_units [n] = orc;
-									orc.gameObject.SetActive(false);
+									obj_units [n] = units_obj;
+									units_obj.gameObject.SetActive(false);
 									
-									coco.gameObject.GetComponent<arthur_bonus>().attached_units = orc;
+									bonus_item.gameObject.GetComponent<arthur_bonus>().attached_units = units_obj;
 									
 									// Only the first opened reward is the one that gets paid out
 									// (deployed_bdata). In multi mode the other two chests are
