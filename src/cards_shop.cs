@@ -295,11 +295,11 @@ public class cards_shop : MonoBehaviour {
 		RaycastHit _rchit;
 		if (!pressed) _flag_raycast=1;
 		
-		BoxCollider _fg = _items.GetComponent<BoxCollider>();
+		BoxCollider _strip_collider = _items.GetComponent<BoxCollider>();
 		
 		// A press on the strip collider starts a scroll drag (2); otherwise the drag spins the model
 		// (1). The mode holds until release, wherever the finger goes.
-		if (_fg.Raycast(_ray, out _rchit, 10)){
+		if (_strip_collider.Raycast(_ray, out _rchit, 10)){
 			
 			_pos2=_rchit.point;
 			if (!pressed) _flag_raycast=2;
@@ -410,7 +410,7 @@ public class cards_shop : MonoBehaviour {
 			
 							if (_flag_raycast==2){
 								
-								int _pi=index;
+								int _prev_index=index;
 								
 								if (Mathf.Abs(offset[current_page]-drag_offset_start)>0.1f){
 									// Snaps to 0.2-wide slots; for example offset -0.5 gives index
@@ -426,7 +426,7 @@ public class cards_shop : MonoBehaviour {
 								// An empty card list gives a range of 0 to -1 here.
 								index=Mathf.Clamp(index, 0, items_count-1);
 								
-								if (index!=_pi){
+								if (index!=_prev_index){
 									generate_object();
 								}
 								
