@@ -486,8 +486,8 @@ public class death : MonoBehaviour
             // once.
             if (cam_man_wait_pos <= 0)
             {
-                Animator ros = cam_chr.gameObject.GetComponent<Animator>();
-                ros.Play("shop_armour");
+                Animator animator = cam_chr.gameObject.GetComponent<Animator>();
+                animator.Play("shop_armour");
             }
         }
 
