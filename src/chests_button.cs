@@ -9,7 +9,7 @@ public class chests_button : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		_game = GameObject.Find("game").GetComponent<runner>() as runner;
+		_game = GameObject.Find("game").GetComponent<runner>();
 		_gamedata = game_data.Instance();
 		dot = transform.FindChild("dot");
 		jukebox = _game.get_jukebox();

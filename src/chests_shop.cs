@@ -138,7 +138,7 @@ public class chests_shop : MonoBehaviour
 			chests [n].gameObject.GetComponent<Animation> ().Play("idle");
 			foreach (AnimationState state in chests [n].gameObject.GetComponent<Animation>()) 
 			{
-				state.speed = 0.75f + (float)Random.value * 0.5f;
+				state.speed = 0.75f + Random.value * 0.5f;
 				state.time = 0;
 			}
 			
