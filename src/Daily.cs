@@ -69,15 +69,15 @@ public class daily : MonoBehaviour
 
     void Update()
     {
-        System.DateTime a = _gamedata.get_first_date();
-        System.DateTime b = System.DateTime.Now;
+        System.DateTime first_date = _gamedata.get_first_date();
+        System.DateTime now = System.DateTime.Now;
 
         // Builds the next date at the clock time of the first recorded date, so the daily unlock
         // recurs at that time of day. Example: first date 09:30:00, now 14:00:00 gives a target of
         // tomorrow 09:30:00 and a countdown of 19:30:00; now 08:00:00 gives today 09:30:00.
-        System.DateTime now = new System.DateTime(b.Year, b.Month, b.Day, a.Hour, a.Minute, a.Second);
-        if (now <= b)
-            now = now.AddDays(1);
+        System.DateTime next_unlock = new System.DateTime(now.Year, now.Month, now.Day, first_date.Hour, first_date.Minute, first_date.Second);
+        if (next_unlock <= now)
+            next_unlock = next_unlock.AddDays(1);
 
         if (_gamedata.plr_data.current_crystal >= 3 && _gamedata.plr_data.deployed_daily == 0)
         {
@@ -152,7 +152,7 @@ public class daily : MonoBehaviour
             days[i].FindChild("day_s").gameObject.GetComponent<UnityEngine.UI.Image>().color = x;
         }
 
-        difference = now - b;
+        difference = next_unlock - now;
         // Fields are not zero-padded, so 19:30:00 shows as "19:30:0".
         time_left_text.text = difference.Hours.ToString() + ":" + difference.Minutes.ToString() + ":" + difference.Seconds.ToString();
     }
@@ -170,15 +170,15 @@ public class daily : MonoBehaviour
                 if (_gamedata.plr_data.current_day <= 3)
                 {
                     panel_container.gameObject.SetActive(true);
-                    int a = 0;
+                    int coins = 0;
                     {
-                        a = this._gamedata.plr_data.coins;
+                        coins = this._gamedata.plr_data.coins;
                         panel_container.gameObject.GetComponent<hud_generic>().reset(0.5f);
                         panel_container.gameObject.GetComponent<hud_generic>().auto_close_time = 2.5f;
-                        panel_container.gameObject.GetComponent<hud_generic>().value = a;
+                        panel_container.gameObject.GetComponent<hud_generic>().value = coins;
                         // The counter animates from the balance before the prize to the balance
                         // after it, so it is set before earn_coins.
-                        panel_container.gameObject.GetComponent<hud_generic>().dest = a + day_prizes[_gamedata.plr_data.current_day];
+                        panel_container.gameObject.GetComponent<hud_generic>().dest = coins + day_prizes[_gamedata.plr_data.current_day];
 
                         _game.ok_crystal();
 
