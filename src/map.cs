@@ -714,10 +714,10 @@ public class map : MonoBehaviour
 	{
         // Click position is turned into world space at the map's own depth, so dragging moves the
         // map by world distance.
-        Vector2 a = input_class.get_click_pos();
+        Vector2 click_pos = input_class.get_click_pos();
         
         Vector3 screenPos = camera.WorldToViewportPoint(transform.position);
-        Vector3 c = camera.ScreenToWorldPoint(new Vector3(a.x, a.y, screenPos.z));
+        Vector3 click_world = camera.ScreenToWorldPoint(new Vector3(click_pos.x, click_pos.y, screenPos.z));
         
         if(_gamedata.map_mode == 0){
             chr.transform.localPosition = old_position;
@@ -839,16 +839,16 @@ public class map : MonoBehaviour
         canvas_death.transform.FindChild("buy").transform.FindChild("coins_price").gameObject.SetActive(true);
         if(!_gamedata.checkpoint_bought && !_gamedata.checkpoint_over){
             buy_button.gameObject.SetActive(true);
-            int bt = _gamedata.get_checkpoint_cost();
+            int cost = _gamedata.get_checkpoint_cost();
             // Before the first checkpoint the checkpoint is free. button_buy uses the same rule.
             if(!_gamedata.plr_data.first_checkpoint){
-                bt = 0;
+                cost = 0;
             }
-            if(bt<=0){
+            if(cost<=0){
                 canvas_death.transform.transform.FindChild("buy").FindChild("free").gameObject.SetActive(true);
                 canvas_death.transform.transform.FindChild("buy").FindChild("coins_price").gameObject.SetActive(false);
             } else {
-                canvas_death.transform.FindChild("buy").transform.FindChild("coins_price").transform.FindChild("coins_price").gameObject.GetComponent<Text>().text = bt.ToString();
+                canvas_death.transform.FindChild("buy").transform.FindChild("coins_price").transform.FindChild("coins_price").gameObject.GetComponent<Text>().text = cost.ToString();
             }
         } else {
             buy_button.gameObject.SetActive(false);
@@ -875,7 +875,7 @@ public class map : MonoBehaviour
            // pans target_offset by the world distance dragged.
            if (input_class.get_click (0) && !quest_panel.gameObject.activeSelf && inactive_time <= 0.0f && !area_panel.gameObject.activeSelf && route_ask == false) {
                 if (!pressed) {
-                    drag_start = c;
+                    drag_start = click_world;
                     _gamedata.drag_time = 0.0f;
                     drag_offset_start = offset;
 					initial_target_offset = target_offset = offset;
@@ -883,8 +883,8 @@ public class map : MonoBehaviour
                     time_back = 0.0f;
                 }
                 else {
-                    prev_pos = a;
-                    target_offset = (c.z - drag_start.z) + drag_offset_start;
+                    prev_pos = click_pos;
+                    target_offset = (click_world.z - drag_start.z) + drag_offset_start;
 					drag_speed = target_offset - initial_target_offset;
 					drgspd = 0.0f;
                 }
