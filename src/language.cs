@@ -21,21 +21,21 @@ public class language : MonoBehaviour {
 			ArrayList tempArray = new ArrayList();
 			tempArray = (ArrayList)MiniJSON.jsonDecode(json_txt);
 
-			int arrLength = int.Parse(tempArray[0].ToString());
+			int num_entries = int.Parse(tempArray[0].ToString());
 
 			int source_offset = 6;
 			int top = source_offset;
 
 			// Children are told the capacity first, count*6+10, before any strings arrive.
-			BroadcastMessage("init_language_strings" , arrLength*source_offset+10);
+			BroadcastMessage("init_language_strings" , num_entries*source_offset+10);
 
-			for (int i=0; i<arrLength; i++){
+			for (int i=0; i<num_entries; i++){
 				// Holds 9 slots, but only the first 6 are filled from the pack.
-				string[] op = new string[]{"a","b","c","d","e","f","g","h","i"};
+				string[] entry = new string[]{"a","b","c","d","e","f","g","h","i"};
 				for (int o=0; o<source_offset; o++){
-					op[o] = tempArray[top+i*source_offset+o].ToString();
+					entry[o] = tempArray[top+i*source_offset+o].ToString();
 				}
-				BroadcastMessage("add_language_string" , op);
+				BroadcastMessage("add_language_string" , entry);
 			}
 
 		}else{
