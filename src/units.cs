@@ -93,19 +93,19 @@ public class units : MonoBehaviour
 			// removes itself.
 			if ( screenPos.z <= camera.nearClipPlane ) Destroy( gameObject );
 
-			float alpha = 0;
-			if ( screenPos.z > camera.farClipPlane/2 ) alpha = 0;
+			float scale = 0;
+			if ( screenPos.z > camera.farClipPlane/2 ) scale = 0;
 			else
 			{
 				// Shrinks linearly with depth to nothing at half the far plane, e.g. a far plane
 				// of 100 and depth 25 give scale 0.5.
-				alpha = screenPos.z / ( camera.farClipPlane/2 );
-				alpha = 1 - Mathf.Clamp( alpha,0,1 );
+				scale = screenPos.z / ( camera.farClipPlane/2 );
+				scale = 1 - Mathf.Clamp( scale,0,1 );
 			}
 
-			if ( _gamedata.fade_white > 0 )	alpha = 0;
+			if ( _gamedata.fade_white > 0 )	scale = 0;
 
-			transform.localScale = new Vector3( alpha,alpha,alpha );
+			transform.localScale = new Vector3( scale,scale,scale );
 			
 			float percentX = screenPos.x / Screen.width;
 			float percentY = screenPos.y / Screen.height;
