@@ -85,13 +85,12 @@ public class score_table : MonoBehaviour
 		btn_timespan = new Transform[3];
 
 		Transform canvas_buttons = this.transform.parent.transform.FindChild("canvas_buttons");
-		Transform _cb = canvas_buttons.transform;
 
-		btn_ranks[0] = _cb.transform.FindChild("btn_global");
-		btn_ranks[1] = _cb.transform.FindChild("btn_friends");
-		btn_modes[0] = _cb.transform.FindChild("btn_score");
-		btn_modes[1] = _cb.transform.FindChild("btn_distance");
-		btn_connect = _cb.transform.FindChild("btn_gplay");
+		btn_ranks[0] = canvas_buttons.transform.FindChild("btn_global");
+		btn_ranks[1] = canvas_buttons.transform.FindChild("btn_friends");
+		btn_modes[0] = canvas_buttons.transform.FindChild("btn_score");
+		btn_modes[1] = canvas_buttons.transform.FindChild("btn_distance");
+		btn_connect = canvas_buttons.transform.FindChild("btn_gplay");
 
 		for (int i = 0; i < 2; i++)
 			btn_ranks[i].transform.FindChild("hi").gameObject.SetActive(false);
